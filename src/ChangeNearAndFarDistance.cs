@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class ChangeNearAndFarDistance : MonoBehaviour {
+
+	public Transform target;
+	public float distance;
+	public float buffer = 50f;
+	
+	void OnPreCull() {
+
+		// The camera is clamped to world y 0.3 even though the test is relative to the target
+		// height.
+		if(camera.transform.position.y - target.position.y < 0.3f) {
+
+			Vector3 ccPosition = camera.transform.position;
+			ccPosition.y = 0.3f;
+			camera.transform.position = ccPosition;
+
+		}
+
+		distance = camera.transform.position.y - target.position.y;
+		// Near never drops below 0.03. Example: distance 40 and buffer 50 give near 0.03 and far
+		// 90.
+		camera.near = Mathf.Max(0.03f, distance - buffer);
+		camera.far = distance + buffer;
+		camera.ResetProjectionMatrix();
+	}
+}
