@@ -93,9 +93,8 @@ public class FontUVProvider : MonoBehaviour {
 	/// the quad vertices.
 	/// </summary>
 	public void AddUVs(List<Vector2> uvs) {
-		// Range(0, charCount) excludes charCount, so it yields 0..charCount-1; the result is used
-		// to read uvCoordsIndex, not uvCoords directly.
-		int randomid = uvCoordsIndex[Random.Range(0, charCount)];
+		// Range(0, charCount) excludes charCount, so it yields a slot 0..charCount-1 of uvCoords.
+		int randomid = Random.Range(0, charCount);
 		UVCoords c = uvCoords[randomid];
 		uvs.Add(c.BLUV);
 		uvs.Add(c.BRUV);

@@ -3,10 +3,17 @@ using System.Collections.Generic;
 
 public static class Geometry  
 {
+	/// <summary>
+	/// uv holds the barycentric coordinates, P = A + u*(B-A) + v*(C-A); the edges count as inside.
+	/// </summary>
 	public static bool InTriangle(Vector2 A, Vector2 B, Vector2 C, Vector2 P, out Vector2 uv)
 	{
+		Vector2 ab = B - A, ac = C - A, ap = P - A;
+		float det = ab.x * ac.y - ab.y * ac.x;
 		uv = Vector2.zero;
-		return false;
+		if (det == 0) return false;
+		uv = new Vector2((ap.x * ac.y - ap.y * ac.x) / det, (ab.x * ap.y - ab.y * ap.x) / det);
+		return uv.x >= 0 && uv.y >= 0 && uv.x + uv.y <= 1;
 	}
 
 	/// <summary>

@@ -76,7 +76,7 @@ public static class IFSProjectExtensions {
 	/// <summary>
 	/// Rewinds both streams and copies them in 8 KB chunks; both streams must be seekable.
 	/// </summary>
-	public static void CopyStream(Stream input, Stream output) {
+	public static void CopyStream(this Stream input, Stream output) {
 		input.Seek(0, SeekOrigin.Begin);
 		output.Seek(0, SeekOrigin.Begin);
 		byte[] buffer = new byte[8192];

@@ -307,22 +307,22 @@ public sealed class IFSSerializer : TypeModel {
 		if (version.GetType() != typeof(Version)) {
 			TypeModel.ThrowUnexpectedSubtype(typeof(Version), version.GetType());
 		}
-		var x1 = version.major;
+		var x1 = version.Major;
 		if (x1!=0) {
 			ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
 			ProtoWriter.WriteInt32(x1, writer);
 		}
-		var x2 = version.minor;
+		var x2 = version.Minor;
 		if (x2!=0) {
 			ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer);
 			ProtoWriter.WriteInt32(x2, writer);
 		}
-		var x3 = version.build;
+		var x3 = version.Build;
 		if (x3!=0) {
 			ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer);
 			ProtoWriter.WriteInt32(x3, writer);
 		}
-		var x4 = version.revision;
+		var x4 = version.Revision;
 		if (x4!=0) {
 			ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer);
 			ProtoWriter.WriteInt32(x4, writer);
@@ -1016,47 +1016,47 @@ public sealed class IFSSerializer : TypeModel {
 			switch (num) {
 			case 1: {
 				if (version==null) {
-					object x = new object();
+					object x = new Version(0, 0, 0, 0);
 					ProtoReader.NoteObject(x, protoReader);
 					version = (Version)x;
 				}
 				var x1 = protoReader.ReadInt32();
-				version.major = x1;
+				version = new Version(x1, version.Minor, Math.Max(0, version.Build), Math.Max(0, version.Revision));
 				break;
 			}
 			case 2: {
 				if (version==null) {
-					object x = new object();
+					object x = new Version(0, 0, 0, 0);
 					ProtoReader.NoteObject(x, protoReader);
 					version = (Version)x;
 				}
 				var x2 = protoReader.ReadInt32();
-				version.minor = x2;
+				version = new Version(version.Major, x2, Math.Max(0, version.Build), Math.Max(0, version.Revision));
 				break;
 			}
 			case 3: {
 				if (version==null) {
-					object x = new object();
+					object x = new Version(0, 0, 0, 0);
 					ProtoReader.NoteObject(x, protoReader);
 					version = (Version)x;
 				}
 				var x3 = protoReader.ReadInt32();
-				version.build = x3;
+				version = new Version(version.Major, version.Minor, x3, Math.Max(0, version.Revision));
 				break;
 			}
 			case 4: {
 				if (version==null) {
-					object x = new object();
+					object x = new Version(0, 0, 0, 0);
 					ProtoReader.NoteObject(x, protoReader);
 					version = (Version)x;
 				}
 				var x4 = protoReader.ReadInt32();
-				version.revision = x4;
+				version = new Version(version.Major, version.Minor, Math.Max(0, version.Build), x4);
 				break;
 			}
 			default: {
 				if (version==null) {
-					object x = new object();
+					object x = new Version(0, 0, 0, 0);
 					ProtoReader.NoteObject(x, protoReader);
 					version = (Version)x;
 				}
@@ -1066,7 +1066,7 @@ public sealed class IFSSerializer : TypeModel {
 			}
 		}
 		if (version==null) {
-			object x = new object();
+			object x = new Version(0, 0, 0, 0);
 			ProtoReader.NoteObject(x, protoReader);
 			version = (Version)x;
 		}

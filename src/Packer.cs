@@ -44,6 +44,27 @@ public class Packer
 	}
 
 	/// <summary>
+	/// Gives the min corner of the first free run of cells that fits the bounds' x/z size, going
+	/// through the bands from the lowest and, in each, the columns from the left.
+	/// </summary>
+	public bool FindArea(Bounds b, out Vector2 corner)
+	{
+		for(int y = 0; y < grid[0].Count; y++)
+		{
+			for(int x = 0; x < grid.Count; x++)
+			{
+				if(HasRoom(x, y, b.size.x, b.size.z))
+				{
+					corner = new Vector2(grid[x][y].x, grid[x][y].y);
+					return true;
+				}
+			}
+		}
+		corner = Vector2.zero;
+		return false;
+	}
+
+	/// <summary>
 	/// Starting at cell (x, y), adds columns until width is reached, then bands until height is
 	/// reached. Every covered cell must be unmarked. Running off the grid returns false.
 	/// </summary>

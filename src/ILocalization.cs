@@ -1,0 +1,4 @@
+public interface ILocalization {
+	string currentLanguage { get; }
+	string Get(string key);
+}

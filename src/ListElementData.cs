@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public class ListElementData {
+	public Texture2D thumbnail;
+	public string resourceName = string.Empty;
+}

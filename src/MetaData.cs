@@ -1,0 +1,182 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+/// <summary>
+/// An image file that carries metadata.
+/// </summary>
+public interface IMetaImageFile {
+	void Save(Stream stream);
+}
+
+/// <summary>
+/// A JPEG whose metadata goes into APP10 segments that begin with "IFSPROJECT\0", written right
+/// after SOI and the leading APP0 (JFIF) segments.
+/// </summary>
+public class JpegImageFile : IMetaImageFile {
+	internal const int AppMarker = 0xEA;
+	internal static readonly byte[] Signature = { (byte)'I', (byte)'F', (byte)'S', (byte)'P', (byte)'R', (byte)'O', (byte)'J', (byte)'E', (byte)'C', (byte)'T', 0 };
+	// The length field counts itself and is 16 bits: 65535 - 2 - signature.
+	internal static readonly int MaxChunk = 65533 - Signature.Length;
+
+	private byte[] jpeg;
+	private List<JpegSegment> segments;
+	private int scanStart;
+	private byte[] metaData;
+
+	public JpegImageFile(byte[] jpeg) {
+		if (jpeg == null)
+			throw new ArgumentNullException("jpeg");
+		segments = JpegSegment.ReadHeader(jpeg, out scanStart);
+		if (segments == null)
+			throw new ArgumentException("Not a JPEG file.", "jpeg");
+		this.jpeg = jpeg;
+	}
+
+	internal void SetMetaData(byte[] bytes) {
+		metaData = bytes;
+	}
+
+	public void Save(Stream stream) {
+		stream.Write(jpeg, 0, 2);
+		bool written = false;
+		for (int i = 0; i < segments.Count; i++) {
+			JpegSegment s = segments[i];
+			if (!written && s.Marker != 0xE0) {
+				WriteMetaData(stream);
+				written = true;
+			}
+			// Segments of ours already in the JPEG are replaced when metadata was put in.
+			if (metaData == null || !s.IsOurs(jpeg))
+				stream.Write(jpeg, s.Start, s.End - s.Start);
+		}
+		if (!written)
+			WriteMetaData(stream);
+		stream.Write(jpeg, scanStart, jpeg.Length - scanStart);
+	}
+
+	private void WriteMetaData(Stream stream) {
+		if (metaData == null)
+			return;
+		int offset = 0;
+		do {
+			int count = Math.Min(MaxChunk, metaData.Length - offset);
+			int length = 2 + Signature.Length + count;
+			stream.WriteByte(0xFF);
+			stream.WriteByte((byte)AppMarker);
+			stream.WriteByte((byte)(length >> 8));
+			stream.WriteByte((byte)length);
+			stream.Write(Signature, 0, Signature.Length);
+			stream.Write(metaData, offset, count);
+			offset += count;
+		} while (offset < metaData.Length);
+	}
+}
+
+/// <summary>
+/// A marker segment of a JPEG header: Start is its first 0xFF (fill bytes included), End is one
+/// past its payload.
+/// </summary>
+internal class JpegSegment {
+	public int Marker, Start, PayloadStart, End;
+
+	public bool IsOurs(byte[] data) {
+		if (Marker != JpegImageFile.AppMarker || End - PayloadStart < JpegImageFile.Signature.Length)
+			return false;
+		for (int i = 0; i < JpegImageFile.Signature.Length; i++) {
+			if (data[PayloadStart + i] != JpegImageFile.Signature[i])
+				return false;
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// Walks the markers from SOI up to SOS (or EOI) and returns the segments with a length; scanStart
+	/// is where SOS (or EOI) begins. Returns null when the data is no well-formed JPEG header.
+	/// </summary>
+	public static List<JpegSegment> ReadHeader(byte[] data, out int scanStart) {
+		scanStart = -1;
+		if (data.Length < 4 || data[0] != 0xFF || data[1] != 0xD8)
+			return null;
+		List<JpegSegment> segments = new List<JpegSegment>();
+		int pos = 2;
+		while (true) {
+			if (pos >= data.Length || data[pos] != 0xFF)
+				return null;
+			int start = pos;
+			while (pos < data.Length && data[pos] == 0xFF)
+				pos++;
+			if (pos >= data.Length || data[pos] == 0x00)
+				return null;
+			int marker = data[pos++];
+			// TEM, RSTn and SOI stand alone without a length.
+			if (marker == 0x01 || (marker >= 0xD0 && marker <= 0xD8))
+				continue;
+			if (marker == 0xD9 || marker == 0xDA) {
+				scanStart = start;
+				return segments;
+			}
+			if (pos + 2 > data.Length)
+				return null;
+			int length = (data[pos] << 8) | data[pos + 1];
+			if (length < 2 || pos + length > data.Length)
+				return null;
+			JpegSegment s = new JpegSegment();
+			s.Marker = marker;
+			s.Start = start;
+			s.PayloadStart = pos + 2;
+			s.End = pos + length;
+			segments.Add(s);
+			pos += length;
+		}
+	}
+}
+
+public static class MetaData {
+	/// <summary>
+	/// Puts the whole content of bytes, whatever its Position, into the image's metadata, replacing
+	/// what was put before.
+	/// </summary>
+	public static void InsertByteStream(IMetaImageFile file, MemoryStream bytes) {
+		if (bytes == null)
+			throw new ArgumentNullException("bytes");
+		JpegImageFile jpeg = file as JpegImageFile;
+		if (jpeg == null)
+			throw new ArgumentException("Only JPEG image files take metadata.", "file");
+		jpeg.SetMetaData(bytes.ToArray());
+	}
+
+	/// <summary>
+	/// Hands action a seekable stream over the metadata bytes of the image at path, or null when
+	/// the file holds none, can't be read or is no JPEG.
+	/// </summary>
+	public static void ExtractByteStream(string path, Action<Stream> action) {
+		MemoryStream result = null;
+		try {
+			byte[] data = File.ReadAllBytes(path);
+			int scanStart;
+			List<JpegSegment> segments = JpegSegment.ReadHeader(data, out scanStart);
+			if (segments != null) {
+				foreach (JpegSegment s in segments) {
+					if (s.IsOurs(data)) {
+						if (result == null)
+							result = new MemoryStream();
+						int from = s.PayloadStart + JpegImageFile.Signature.Length;
+						result.Write(data, from, s.End - from);
+					}
+				}
+			}
+		} catch (IOException) {
+			result = null;
+		} catch (UnauthorizedAccessException) {
+			result = null;
+		} catch (ArgumentException) {
+			result = null;
+		} catch (NotSupportedException) {
+			result = null;
+		}
+		if (result != null)
+			result.Position = 0;
+		action(result);
+	}
+}
