@@ -156,11 +156,14 @@ public static class EngineHost {
 		Input.keysDown.Clear();
 		Input.mouseHeld = Input.mouseWasHeld = mouseButton = false;
 		Time.frame = 0;
+		Random.seed = 12345;
 		Application.quitCalled = false;
 		Application.openedURLs.Clear();
 		Debug.lines.Clear();
 		GL.lines.Clear();
 		SetScreen(1280, 720, ScreenOrientation.LandscapeLeft);
+		Screen.screenDpi = 160f;
+		Application.runningPlatform = RuntimePlatform.Android;
 	}
 }
 }

@@ -139,7 +139,7 @@ internal static class Scene {
 	static IEnumerable<FieldInfo> SerializedFields(Type type) {
 		for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
 			foreach (FieldInfo f in t.GetFields(Members))
-				if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized && !f.IsInitOnly
+				if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly
 					&& !f.IsLiteral && Serializable(f.FieldType))
 					yield return f;
 	}
@@ -149,7 +149,7 @@ internal static class Scene {
 		if (t.IsArray) return Serializable(t.GetElementType());
 		if (t.IsGenericType) return t.GetGenericTypeDefinition() == typeof(List<>) && Serializable(t.GetGenericArguments()[0]);
 		if (typeof(Delegate).IsAssignableFrom(t) || t.Assembly == typeof(object).Assembly) return false;
-		return t.IsValueType || t.IsSerializable;
+		return t.IsValueType || t.IsDefined(typeof(SerializableAttribute), false);
 	}
 
 	/// <summary>
@@ -333,6 +333,9 @@ internal static class Scene {
 		}
 		co.done = true;
 		coroutines.Remove(co);
+		// What waits for this one goes on at once, as in the engine.
+		foreach (Coroutine waiting in coroutines.ToArray())
+			if (waiting.waitFor == co && !waiting.done) Step(waiting);
 	}
 
 	/// <summary>
