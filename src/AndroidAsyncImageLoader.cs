@@ -1,4 +1,4 @@
-using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 
@@ -19,70 +19,33 @@ public class AsyncImageTask {
 }
 
 public static class AndroidAsyncImageLoader {
+	/// <summary>
+	/// Reads the image on a worker thread and reports its size from the JPEG's frame header (SOFn);
+	/// sizes stay 0 where it can't be read.
+	/// </summary>
 	public static AsyncImageTask LoadTexture(string path, int nativeTextureId) {
 		AsyncImageTask task = new AsyncImageTask();
 		ThreadPool.QueueUserWorkItem(delegate(object state) {
 			int width = 0, height = 0;
 			try {
-				using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read)) {
-					if (!ReadSize(stream, out width, out height))
-						width = height = 0;
+				byte[] data = File.ReadAllBytes(path);
+				int scanStart;
+				List<JpegSegment> segments = JpegSegment.ReadHeader(data, out scanStart);
+				if (segments != null) {
+					foreach (JpegSegment s in segments) {
+						if (s.Marker >= 0xC0 && s.Marker <= 0xCF && s.Marker != 0xC4 && s.Marker != 0xC8 && s.Marker != 0xCC && s.End - s.PayloadStart >= 5) {
+							height = (data[s.PayloadStart + 1] << 8) | data[s.PayloadStart + 2];
+							width = (data[s.PayloadStart + 3] << 8) | data[s.PayloadStart + 4];
+							break;
+						}
+					}
 				}
-			} catch (Exception) {
-				width = height = 0;
+			} catch (IOException) {
 			} finally {
 				// Filling the GL texture nativeTextureId with the pixels is the device's part and is not rebuilt.
 				task.Finish(width, height);
 			}
 		});
 		return task;
-	}
-
-	/// <summary>
-	/// Walks the JPEG markers up to the frame header (SOFn) and reads the size from it.
-	/// </summary>
-	static bool ReadSize(Stream stream, out int width, out int height) {
-		width = height = 0;
-		byte[] buffer = new byte[5];
-		if (!ReadFully(stream, buffer, 2) || buffer[0] != 0xFF || buffer[1] != 0xD8)
-			return false;
-		while (true) {
-			int b = stream.ReadByte();
-			if (b != 0xFF)
-				return false;
-			while (b == 0xFF)
-				b = stream.ReadByte();
-			if (b <= 0)
-				return false;
-			// TEM, RSTn and SOI stand alone without a length.
-			if (b == 0x01 || (b >= 0xD0 && b <= 0xD8))
-				continue;
-			if (b == 0xD9 || b == 0xDA)
-				return false;
-			if (!ReadFully(stream, buffer, 2))
-				return false;
-			int length = (buffer[0] << 8) | buffer[1];
-			if (length < 2)
-				return false;
-			if (b >= 0xC0 && b <= 0xCF && b != 0xC4 && b != 0xC8 && b != 0xCC) {
-				if (length < 7 || !ReadFully(stream, buffer, 5))
-					return false;
-				height = (buffer[1] << 8) | buffer[2];
-				width = (buffer[3] << 8) | buffer[4];
-				return true;
-			}
-			stream.Seek(length - 2, SeekOrigin.Current);
-		}
-	}
-
-	static bool ReadFully(Stream stream, byte[] buffer, int count) {
-		int read = 0;
-		while (read < count) {
-			int n = stream.Read(buffer, read, count - read);
-			if (n <= 0)
-				return false;
-			read += n;
-		}
-		return true;
 	}
 }

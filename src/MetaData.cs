@@ -25,8 +25,6 @@ public class JpegImageFile : IMetaImageFile {
 	private byte[] metaData;
 
 	public JpegImageFile(byte[] jpeg) {
-		if (jpeg == null)
-			throw new ArgumentNullException("jpeg");
 		segments = JpegSegment.ReadHeader(jpeg, out scanStart);
 		if (segments == null)
 			throw new ArgumentException("Not a JPEG file.", "jpeg");
@@ -138,12 +136,7 @@ public static class MetaData {
 	/// what was put before.
 	/// </summary>
 	public static void InsertByteStream(IMetaImageFile file, MemoryStream bytes) {
-		if (bytes == null)
-			throw new ArgumentNullException("bytes");
-		JpegImageFile jpeg = file as JpegImageFile;
-		if (jpeg == null)
-			throw new ArgumentException("Only JPEG image files take metadata.", "file");
-		jpeg.SetMetaData(bytes.ToArray());
+		((JpegImageFile)file).SetMetaData(bytes.ToArray());
 	}
 
 	/// <summary>
@@ -167,12 +160,6 @@ public static class MetaData {
 				}
 			}
 		} catch (IOException) {
-			result = null;
-		} catch (UnauthorizedAccessException) {
-			result = null;
-		} catch (ArgumentException) {
-			result = null;
-		} catch (NotSupportedException) {
 			result = null;
 		}
 		if (result != null)
