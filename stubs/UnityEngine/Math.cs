@@ -7,7 +7,6 @@ public struct Vector2 {
 	public float x, y;
 	public Vector2(float x, float y) { this.x = x; this.y = y; }
 	public static Vector2 zero { get { return new Vector2(0, 0); } }
-	public static Vector2 one { get { return new Vector2(1, 1); } }
 	public float sqrMagnitude { get { return x * x + y * y; } }
 	public float magnitude { get { return (float)Math.Sqrt(sqrMagnitude); } }
 	public void Scale(Vector2 s) { x *= s.x; y *= s.y; }
@@ -47,7 +46,6 @@ public struct Vector3 {
 	public static float Angle(Vector3 from, Vector3 to) {
 		return (float)Math.Acos(Mathf.Clamp(Dot(from.normalized, to.normalized), -1f, 1f)) * Mathf.Rad2Deg;
 	}
-	public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
 	public static Vector3 Min(Vector3 a, Vector3 b) { return new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z)); }
 	public static Vector3 Max(Vector3 a, Vector3 b) { return new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z)); }
 	public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }

@@ -33,7 +33,6 @@ public static class Time {
 	/// A fixed step a frame, so a run repeats.
 	/// </summary>
 	public static float time { get { return frame * step; } }
-	public static float deltaTime { get { return step; } }
 	public static int frameCount { get { return frame; } }
 }
 
@@ -60,7 +59,6 @@ public static class Input {
 	public static bool GetMouseButtonUp(int button) { return button == 0 && !mouseHeld && mouseWasHeld; }
 	public static int touchCount { get { return frameTouches.Count; } }
 	public static Touch GetTouch(int index) { return frameTouches[index]; }
-	public static Touch[] touches { get { return frameTouches.ToArray(); } }
 }
 
 public static class Application {
@@ -138,11 +136,10 @@ public sealed class WWW {
 /// <summary>
 /// There is no Java VM here: a class gives no statics and a call does nothing.
 /// </summary>
-public class AndroidJavaObject : IDisposable {
+public class AndroidJavaObject {
 	public AndroidJavaObject(string className, params object[] args) {}
 	public void Call(string methodName, params object[] args) {}
 	public T GetStatic<T>(string fieldName) { return default(T); }
-	public void Dispose() {}
 }
 
 public class AndroidJavaClass : AndroidJavaObject {
