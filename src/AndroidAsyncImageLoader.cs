@@ -28,9 +28,8 @@ public static class AndroidAsyncImageLoader {
 		ThreadPool.QueueUserWorkItem(delegate(object state) {
 			int width = 0, height = 0;
 			try {
-				byte[] data = File.ReadAllBytes(path);
-				int scanStart;
-				List<JpegSegment> segments = JpegSegment.ReadHeader(data, out scanStart);
+				byte[] data;
+				List<JpegSegment> segments = JpegSegment.ReadHeader(path, out data);
 				if (segments != null) {
 					foreach (JpegSegment s in segments) {
 						if (s.Marker >= 0xC0 && s.Marker <= 0xCF && s.Marker != 0xC4 && s.Marker != 0xC8 && s.Marker != 0xCC && s.End - s.PayloadStart >= 5) {

@@ -89,6 +89,15 @@ internal class JpegSegment {
 	}
 
 	/// <summary>
+	/// The header segments of the JPEG file at path, with all its bytes in data.
+	/// </summary>
+	public static List<JpegSegment> ReadHeader(string path, out byte[] data) {
+		data = File.ReadAllBytes(path);
+		int scanStart;
+		return ReadHeader(data, out scanStart);
+	}
+
+	/// <summary>
 	/// Walks the markers from SOI up to SOS (or EOI) and returns the segments with a length; scanStart
 	/// is where SOS (or EOI) begins. Returns null when the data is no well-formed JPEG header.
 	/// </summary>
@@ -146,9 +155,8 @@ public static class MetaData {
 	public static void ExtractByteStream(string path, Action<Stream> action) {
 		MemoryStream result = null;
 		try {
-			byte[] data = File.ReadAllBytes(path);
-			int scanStart;
-			List<JpegSegment> segments = JpegSegment.ReadHeader(data, out scanStart);
+			byte[] data;
+			List<JpegSegment> segments = JpegSegment.ReadHeader(path, out data);
 			if (segments != null) {
 				foreach (JpegSegment s in segments) {
 					if (s.IsOurs(data)) {
