@@ -94,7 +94,7 @@ public static class Scenes {
 		groupSolveable.sortOrder = 1;
 		EngineHost.MakeAsset(group);
 
-		GameObject marker = Make("FingerMarker", null, Vector3.zero);
+		GameObject marker = MakeQuad("FingerMarker", null, new Material("Marker")).gameObject;
 		EngineHost.MakeAsset(marker);
 
 		GameObject item = Make("ListItem", null, Vector3.zero);
@@ -167,9 +167,9 @@ public static class Scenes {
 		loader.newElementsArea = area.GetComponent<AreaHelper>();
 		loader.visibleElements = new Transform[] { Make("ViewTopLeft", gallery.transform, new Vector3(-80, 0, 8)).transform,
 			Make("ViewBottomRight", gallery.transform, new Vector3(-40, 0, -22)).transform };
-		loaderObject.AddComponent<Camera>().enabled = false;
 		loaderObject.AddComponent<RenderFromCommandLine>();
 		loaderObject.AddComponent<DynamicBorderScale>().factor = 100;
+		ViewMover(gallery.transform, galleryCamera);
 
 		// The editor, saved unloaded: its children stay inactive until the level is opened.
 		GameObject editor = Make("02_Editor", null, Vector3.zero);
@@ -204,9 +204,22 @@ public static class Scenes {
 		options.AddComponent<SolverSettings>();
 		UILabel fps = Label("FPS", editor.transform, "");
 		fps.gameObject.AddComponent<MeasureFrameRate>().label = fps;
+		ViewMover(editor.transform, editorCamera);
 		for (int i = 0; i < editor.transform.childCount; i++) editor.transform.GetChild(i).gameObject.SetActive(false);
 
 		Make("ApplicationManager", null, Vector3.zero).AddComponent<ApplicationManager>();
+	}
+
+	/// <summary>
+	/// Takes the touches that nothing else takes, anywhere on the level's plane, and moves the level's
+	/// camera the other way, so the world follows the fingers.
+	/// </summary>
+	static void ViewMover(Transform level, Camera camera) {
+		SolveableObject mover = Make("ViewMover", level, Vector3.zero).AddComponent<SolveableObject>();
+		mover.isInfinite = true;
+		mover.isReversed = true;
+		mover.reverseTransform = camera.transform;
+		mover.sortOrder = -1;
 	}
 
 	static DeviceDependantScaling.Setting Setting(UIAtlas atlas, float referenceScale, int fromDensity) {

@@ -10,7 +10,7 @@ public class AsyncImageTask {
 	public int OriginalWidth { get { return originalWidth; } }
 	public int OriginalHeight { get { return originalHeight; } }
 
-	internal void Finish(int width, int height) {
+	public void Finish(int width, int height) {
 		originalWidth = width;
 		originalHeight = height;
 		// The volatile write comes last, so whoever sees IsDone also sees the sizes.
@@ -32,9 +32,9 @@ public static class AndroidAsyncImageLoader {
 				List<JpegSegment> segments = JpegSegment.ReadHeader(path, out data);
 				if (segments != null) {
 					foreach (JpegSegment s in segments) {
-						if (s.Marker >= 0xC0 && s.Marker <= 0xCF && s.Marker != 0xC4 && s.Marker != 0xC8 && s.Marker != 0xCC && s.End - s.PayloadStart >= 5) {
-							height = (data[s.PayloadStart + 1] << 8) | data[s.PayloadStart + 2];
-							width = (data[s.PayloadStart + 3] << 8) | data[s.PayloadStart + 4];
+						if (s.marker >= 0xC0 && s.marker <= 0xCF && s.marker != 0xC4 && s.marker != 0xC8 && s.marker != 0xCC && s.end - s.payloadStart >= 5) {
+							height = (data[s.payloadStart + 1] << 8) | data[s.payloadStart + 2];
+							width = (data[s.payloadStart + 3] << 8) | data[s.payloadStart + 4];
 							break;
 						}
 					}

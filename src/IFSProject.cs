@@ -55,10 +55,8 @@ public static class IFSProjectExtensions {
 	}
 
 	public static void LoadFromStream(Stream stream, System.Action<IFSProject> action) {
-		if (stream != null) {
-			// A null stream never invokes the callback, so callers get no result at all.
-			action((IFSProject)GalleryLoader.IFSS.Deserialize(stream, null, typeof(IFSProject)));
-		}
+		// A null stream gives the callback null.
+		action(stream == null ? null : (IFSProject)GalleryLoader.IFSS.Deserialize(stream, null, typeof(IFSProject)));
 	}
 
 	public static void SaveToFile(this IFSProject project) {
@@ -69,7 +67,7 @@ public static class IFSProjectExtensions {
 
 	public static void LoadFromFile(string filename, System.Action<IFSProject> action) {
 		ExternalStorage.FileStream(filename, FileMode.Open, delegate(Stream inputStream) {
-			action((IFSProject)GalleryLoader.IFSS.Deserialize(inputStream, null, typeof(IFSProject)));
+			LoadFromStream(inputStream, action);
 		});
 	}
 

@@ -14,10 +14,10 @@ public interface IMetaImageFile {
 /// after SOI and the leading APP0 (JFIF) segments.
 /// </summary>
 public class JpegImageFile : IMetaImageFile {
-	internal const int AppMarker = 0xEA;
-	internal static readonly byte[] Signature = { (byte)'I', (byte)'F', (byte)'S', (byte)'P', (byte)'R', (byte)'O', (byte)'J', (byte)'E', (byte)'C', (byte)'T', 0 };
+	public const int AppMarker = 0xEA;
+	public static readonly byte[] Signature = { (byte)'I', (byte)'F', (byte)'S', (byte)'P', (byte)'R', (byte)'O', (byte)'J', (byte)'E', (byte)'C', (byte)'T', 0 };
 	// The length field counts itself and is 16 bits: 65535 - 2 - signature.
-	internal static readonly int MaxChunk = 65533 - Signature.Length;
+	private static readonly int MaxChunk = 65533 - Signature.Length;
 
 	private byte[] jpeg;
 	private List<JpegSegment> segments;
@@ -26,12 +26,10 @@ public class JpegImageFile : IMetaImageFile {
 
 	public JpegImageFile(byte[] jpeg) {
 		segments = JpegSegment.ReadHeader(jpeg, out scanStart);
-		if (segments == null)
-			throw new ArgumentException("Not a JPEG file.", "jpeg");
 		this.jpeg = jpeg;
 	}
 
-	internal void SetMetaData(byte[] bytes) {
+	public void SetMetaData(byte[] bytes) {
 		metaData = bytes;
 	}
 
@@ -40,13 +38,13 @@ public class JpegImageFile : IMetaImageFile {
 		bool written = false;
 		for (int i = 0; i < segments.Count; i++) {
 			JpegSegment s = segments[i];
-			if (!written && s.Marker != 0xE0) {
+			if (!written && s.marker != 0xE0) {
 				WriteMetaData(stream);
 				written = true;
 			}
 			// Segments of ours already in the JPEG are replaced when metadata was put in.
 			if (metaData == null || !s.IsOurs(jpeg))
-				stream.Write(jpeg, s.Start, s.End - s.Start);
+				stream.Write(jpeg, s.start, s.end - s.start);
 		}
 		if (!written)
 			WriteMetaData(stream);
@@ -72,17 +70,17 @@ public class JpegImageFile : IMetaImageFile {
 }
 
 /// <summary>
-/// A marker segment of a JPEG header: Start is its first 0xFF (fill bytes included), End is one
+/// A marker segment of a JPEG header: start is its first 0xFF (fill bytes included), end is one
 /// past its payload.
 /// </summary>
-internal class JpegSegment {
-	public int Marker, Start, PayloadStart, End;
+public class JpegSegment {
+	public int marker, start, payloadStart, end;
 
 	public bool IsOurs(byte[] data) {
-		if (Marker != JpegImageFile.AppMarker || End - PayloadStart < JpegImageFile.Signature.Length)
+		if (marker != JpegImageFile.AppMarker || end - payloadStart < JpegImageFile.Signature.Length)
 			return false;
 		for (int i = 0; i < JpegImageFile.Signature.Length; i++) {
-			if (data[PayloadStart + i] != JpegImageFile.Signature[i])
+			if (data[payloadStart + i] != JpegImageFile.Signature[i])
 				return false;
 		}
 		return true;
@@ -129,10 +127,10 @@ internal class JpegSegment {
 			if (length < 2 || pos + length > data.Length)
 				return null;
 			JpegSegment s = new JpegSegment();
-			s.Marker = marker;
-			s.Start = start;
-			s.PayloadStart = pos + 2;
-			s.End = pos + length;
+			s.marker = marker;
+			s.start = start;
+			s.payloadStart = pos + 2;
+			s.end = pos + length;
 			segments.Add(s);
 			pos += length;
 		}
@@ -162,8 +160,8 @@ public static class MetaData {
 					if (s.IsOurs(data)) {
 						if (result == null)
 							result = new MemoryStream();
-						int from = s.PayloadStart + JpegImageFile.Signature.Length;
-						result.Write(data, from, s.End - from);
+						int from = s.payloadStart + JpegImageFile.Signature.Length;
+						result.Write(data, from, s.end - from);
 					}
 				}
 			}

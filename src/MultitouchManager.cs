@@ -2,18 +2,18 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Hands the touches (or the mouse as finger 0) to the SolveableObjects they begin on and sends
-/// OnPress, OnDrag, OnClick and OnDoubleClick to their game objects.
+/// Hands the touches to the SolveableObjects they begin on and sends OnPress, OnDrag, OnClick and
+/// OnDoubleClick to their game objects.
 /// </summary>
 public class MultitouchManager : MonoBehaviour {
     public class TouchInfo {
         public int fingerId;
         public float movedDistance;
         public float movedTime;
-        internal Vector2 startPosition;
-        internal float startTime;
-        internal Touch touch;
-        internal SolveableObject target;
+        public Vector2 startPosition;
+        public float startTime;
+        public Touch touch;
+        public SolveableObject target;
     }
 
     public static MultitouchManager Instance;
@@ -24,11 +24,13 @@ public class MultitouchManager : MonoBehaviour {
     public float doubleTapTime = 0.4f;
 
     private Dictionary<int, TouchInfo> touches = new Dictionary<int, TouchInfo>();
-    private Vector3 lastMousePosition;
     private SolveableObject lastTapTarget;
     private float lastTapTime;
+    private TouchInfo currentTouch;
 
-    public TouchInfo CurrentTouch { get; private set; }
+    public TouchInfo CurrentTouch {
+        get { return currentTouch; }
+    }
 
     private void Awake() {
         Instance = this;
@@ -36,7 +38,8 @@ public class MultitouchManager : MonoBehaviour {
 
     private void Update() {
         var held = new List<TouchInfo>();
-        foreach (Touch touch in ReadTouches()) {
+        for (int i = 0; i < Input.touchCount; i++) {
+            Touch touch = Input.GetTouch(i);
             TouchInfo info;
             touches.TryGetValue(touch.fingerId, out info);
             switch (touch.phase) {
@@ -80,35 +83,6 @@ public class MultitouchManager : MonoBehaviour {
                 Send(info, "OnDrag", info.touch.deltaPosition);
             }
         }
-    }
-
-    /// <summary>
-    /// The mouse stands in as finger 0 when there are no touches.
-    /// </summary>
-    private List<Touch> ReadTouches() {
-        var list = new List<Touch>();
-        for (int i = 0; i < Input.touchCount; i++) {
-            list.Add(Input.GetTouch(i));
-        }
-        if (list.Count == 0) {
-            var mouse = new Touch();
-            mouse.fingerId = 0;
-            mouse.position = Input.mousePosition;
-            mouse.deltaPosition = Input.mousePosition - lastMousePosition;
-            if (Input.GetMouseButtonDown(0)) {
-                mouse.phase = TouchPhase.Began;
-                mouse.deltaPosition = Vector2.zero;
-                list.Add(mouse);
-            } else if (Input.GetMouseButton(0)) {
-                mouse.phase = mouse.deltaPosition.sqrMagnitude > 0f ? TouchPhase.Moved : TouchPhase.Stationary;
-                list.Add(mouse);
-            } else if (Input.GetMouseButtonUp(0)) {
-                mouse.phase = TouchPhase.Ended;
-                list.Add(mouse);
-            }
-        }
-        lastMousePosition = Input.mousePosition;
-        return list;
     }
 
     private void Press(Touch touch) {
@@ -187,10 +161,10 @@ public class MultitouchManager : MonoBehaviour {
         if (info.target == null) {
             return;
         }
-        TouchInfo previous = CurrentTouch;
-        CurrentTouch = info;
+        TouchInfo previous = currentTouch;
+        currentTouch = info;
         info.target.SendMessage(message, value, SendMessageOptions.DontRequireReceiver);
-        CurrentTouch = previous;
+        currentTouch = previous;
     }
 
     /// <summary>
@@ -198,7 +172,7 @@ public class MultitouchManager : MonoBehaviour {
     /// and gets OnPress(true). A touch being released stays where it is.
     /// </summary>
     public void ChangeAssignedObject(GameObject go) {
-        TouchInfo info = CurrentTouch;
+        TouchInfo info = currentTouch;
         TouchInfo live;
         if (info == null || !touches.TryGetValue(info.fingerId, out live) || live != info) {
             return;

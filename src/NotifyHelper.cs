@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class NotifyHelper : MonoBehaviour {
+public class NotifyHelper : Singleton<NotifyHelper> {
 	public void Notify(string message) {
 		Debug.Log("Notification: " + message);
 	}

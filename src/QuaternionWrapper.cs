@@ -12,11 +12,12 @@ public class QuaternionWrapper {
 	[ProtoMember(4)]
 	public float w;
 
-	public QuaternionWrapper() {}
-
 	public static implicit operator QuaternionWrapper(Quaternion q) {
 		QuaternionWrapper w = new QuaternionWrapper();
-		w.x = q.x; w.y = q.y; w.z = q.z; w.w = q.w;
+		w.x = q.x;
+		w.y = q.y;
+		w.z = q.z;
+		w.w = q.w;
 		return w;
 	}
 

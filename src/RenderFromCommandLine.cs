@@ -28,7 +28,8 @@ public class RenderFromCommandLine : MonoBehaviour {
 
 		// Loading a project moves the main camera to the saved pose; the gallery's is put back
 		// after the render.
-		Transform cam = Camera.main.transform;
+		Camera main = Camera.main;
+		Transform cam = main.transform;
 		Vector3 position = cam.position;
 		Quaternion rotation = cam.rotation;
 
@@ -38,10 +39,18 @@ public class RenderFromCommandLine : MonoBehaviour {
 			// Set after CreateMesh, which starts new submeshes without a parent.
 			ifs.mesh.parent = transform;
 
+			// Drawn by the main camera, at the pose saved with the project, into a target of the
+			// job's size.
+			RenderTexture target = new RenderTexture(job.width, job.height, 24);
+			main.targetTexture = target;
+			main.Render();
+			RenderTexture.active = target;
 			Texture2D tex = new Texture2D(job.width, job.height, TextureFormat.RGB24, false);
-			if (camera != null) camera.Render();
 			tex.ReadPixels(new Rect(0, 0, job.width, job.height), 0, 0);
 			tex.Apply();
+			RenderTexture.active = null;
+			main.targetTexture = null;
+			Destroy(target);
 			JpegImageFile image = new JpegImageFile(tex.EncodeToJPG());
 			Destroy(tex);
 			ifs.ClearMesh();

@@ -21,8 +21,6 @@ public class Transformation {
 	[ProtoMember(10)]
 	public bool useStandardCalculation;
 
-	public Transformation() {}
-
 	public Vector2 ApplyToPoint(Vector2 p) {
 		return new Vector2(a*p.x + b*p.y + e, c*p.x + d*p.y + f);
 	}
@@ -45,9 +43,13 @@ public class Transformation {
 	public void DrawLines() {
 		Quad q = Quad.Identity;
 		TransformQuad(ref q);
-		GL.Vertex(q.v1); GL.Vertex(q.v2);
-		GL.Vertex(q.v2); GL.Vertex(q.v3);
-		GL.Vertex(q.v3); GL.Vertex(q.v4);
-		GL.Vertex(q.v4); GL.Vertex(q.v1);
+		GL.Vertex(q.v1);
+		GL.Vertex(q.v2);
+		GL.Vertex(q.v2);
+		GL.Vertex(q.v3);
+		GL.Vertex(q.v3);
+		GL.Vertex(q.v4);
+		GL.Vertex(q.v4);
+		GL.Vertex(q.v1);
 	}
 }

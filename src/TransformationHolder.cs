@@ -38,7 +38,12 @@ public class TransformationHolder : MonoBehaviour {
 		float a = change.m00*t.a + change.m02*t.c, b = change.m00*t.b + change.m02*t.d;
 		float c = change.m20*t.a + change.m22*t.c, d = change.m20*t.b + change.m22*t.d;
 		float e = change.m00*t.e + change.m02*t.f + change.m03, f = change.m20*t.e + change.m22*t.f + change.m23;
-		t.a = a; t.b = b; t.c = c; t.d = d; t.e = e; t.f = f;
+		t.a = a;
+		t.b = b;
+		t.c = c;
+		t.d = d;
+		t.e = e;
+		t.f = f;
 		last = m;
 		IFSHolder.NoUpdate = false;
 	}

@@ -10,11 +10,11 @@ public class Vector3Wrapper {
 	[ProtoMember(3)]
 	public float z;
 
-	public Vector3Wrapper() {}
-
 	public static implicit operator Vector3Wrapper(Vector3 v) {
 		Vector3Wrapper w = new Vector3Wrapper();
-		w.x = v.x; w.y = v.y; w.z = v.z;
+		w.x = v.x;
+		w.y = v.y;
+		w.z = v.z;
 		return w;
 	}
 

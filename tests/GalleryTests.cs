@@ -73,6 +73,12 @@ public class GalleryTests {
 		Game.Start("app", Game.Dir);
 		Game.Frames(2);
 		Game.Near(new Vector3(-60, 0.5f, -5), Game.Element("A").transform.position);
+		Game.Element("A").transform.position = new Vector3(-50, 0.5f, -6);
+		Game.Play("level 02_Editor");
+
+		Game.Start("app", Game.Dir);
+		Game.Frames(2);
+		Game.Near(new Vector3(-50, 0.5f, -6), Game.Element("A").transform.position);
 	}
 
 	[Fact]

@@ -16,6 +16,17 @@ using Xunit;
 /// </summary>
 static class Game {
 	public static string Dir;
+	static string root = Directory.CreateTempSubdirectory("ifs-test").FullName;
+	static int folders;
+
+	static Game() {
+		AppDomain.CurrentDomain.ProcessExit += delegate { Directory.Delete(root, true); };
+	}
+
+	/// <summary>
+	/// A new folder, removed with the others when the run ends.
+	/// </summary>
+	public static string TempDir() { return Directory.CreateDirectory(Path.Combine(root, (++folders).ToString())).FullName; }
 
 	public static void Start(string scene, string dir = null, RuntimePlatform platform = RuntimePlatform.Android, float dpi = 160) {
 		EngineHost.Reset();
@@ -30,7 +41,7 @@ static class Game {
 			if (d.Target is IFSHolder) handlers = Delegate.Remove(handlers, d);
 		onLoad.SetValue(null, handlers);
 		typeof(Singleton<NotifyHelper>).GetField("isQuitting", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		Dir = dir ?? Directory.CreateTempSubdirectory("ifs-test").FullName;
+		Dir = dir ?? TempDir();
 		EngineHost.PersistentDataPath = Dir;
 		Scenes.Build(scene);
 	}

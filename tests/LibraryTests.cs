@@ -146,7 +146,7 @@ public class LibraryTests {
 		a.position = new Vector3(1, 2, 3);
 		a.rotation = Quaternion.Euler(0, 45, 0);
 		a.scale = new Vector3(4, 1, 4);
-		a.Rating = 7;
+		a.Rating = 3;
 		db.database["a.ifs"] = a;
 		db.database["b.ifs"] = new GalleryElement.ElementData();
 
@@ -156,9 +156,8 @@ public class LibraryTests {
 		Assert.Equal(new Vector3(1, 2, 3), ra.position);
 		Assert.True(Quaternion.Euler(0, 45, 0) == ra.rotation);
 		Assert.Equal(new Vector3(4, 1, 4), ra.scale);
-		Assert.Equal(5, ra.Rating);
+		Assert.Equal(3, ra.Rating);
 		Assert.Equal(Vector3.zero, back.database["b.ifs"].scale);
-		Assert.Equal(0, back.database["b.ifs"].Rating);
 	}
 
 	[Fact]

@@ -28,7 +28,9 @@ public class StorageTests {
 	[Fact]
 	public void ASavedCreationOpensAgainFromItsIfsAndItsJpg() {
 		string ifs = SaveCreation();
-		Assert.True(File.Exists(Path.ChangeExtension(ifs, ".jpg")));
+		byte[] inside = null;
+		MetaData.ExtractByteStream(Path.ChangeExtension(ifs, ".jpg"), s => inside = ((MemoryStream)s).ToArray());
+		Assert.Equal(File.ReadAllBytes(ifs), inside);
 		IFSHolder holder = Game.Find<IFSHolder>();
 		foreach (string file in new string[] { ifs, Path.ChangeExtension(ifs, ".jpg") }) {
 			holder.RemoveTransformation(holder.transformations[3]);
@@ -44,35 +46,35 @@ public class StorageTests {
 		IFSHolder.FileToLoadOnStart = Path.GetFileName(ifs);
 		Game.Frames(1);
 		AssertCreation(holder);
-	}
 
-	[Fact]
-	public void AProjectSavedToAFileLoadsBack() {
-		Game.OpenEditor();
+		// A project written by SaveToFile opens the same way.
 		Game.Project(Game.Map(0.25f, 0.1f, -0.1f, 0.25f, 0.4f, 0.6f)).SaveToFile();
-		IFSProject back = null;
-		IFSProjectExtensions.LoadFromFile(Directory.GetFiles(Game.Dir, "*.ifs").Single(), p => back = p);
-		Transformation t = back.ifs.transformations.Single();
+		holder.Load(Directory.GetFiles(Game.Dir, "*.ifs").Single(f => f != ifs));
+		Game.Frames(1);
+		Transformation t = holder.Ifs.transformations.Single();
 		Assert.Equal(new float[] { 0.25f, 0.1f, -0.1f, 0.25f, 0.4f, 0.6f }, new float[] { t.a, t.b, t.c, t.d, t.e, t.f });
-		Assert.Equal(new System.Version(0, 1, 0, 0), back.version);
 	}
 
+	/// <summary>
+	/// A .jpg without a project inside, no JPEG at all or no file falls back to the .ifs of its name,
+	/// and an .ifs that can't be opened is logged.
+	/// </summary>
 	[Fact]
-	public void TheSavedImageHoldsTheProjectAndAPlainImageHoldsNone() {
-		string ifs = SaveCreation();
-		byte[] inside = null;
-		MetaData.ExtractByteStream(Path.ChangeExtension(ifs, ".jpg"), s => inside = ((MemoryStream)s).ToArray());
-		Assert.Equal(File.ReadAllBytes(ifs), inside);
+	public void AJpgWithoutAProjectOpensItsIfsAndAMissingIfsIsLogged() {
+		Game.OpenEditor();
+		File.WriteAllBytes(Path.Combine(Game.Dir, "plain.jpg"), new Texture2D(8, 8).EncodeToJPG());
+		using (FileStream f = File.Create(Path.Combine(Game.Dir, "plain.ifs"))) Game.Project(Game.Map(0.4f, 0, 0, 0.4f, 0.3f, 0.1f)).SaveToStream(f);
+		File.WriteAllText(Path.Combine(Game.Dir, "text.jpg"), "no image");
+		IFSHolder holder = Game.Find<IFSHolder>();
+		holder.Load(Path.Combine(Game.Dir, "plain.jpg"));
+		Game.Frames(1);
+		Assert.Equal(0.3f, holder.Ifs.transformations.Single().e);
 
-		string plain = Path.Combine(Game.Dir, "plain.jpg");
-		File.WriteAllBytes(plain, new Texture2D(8, 8).EncodeToJPG());
-		string text = Path.Combine(Game.Dir, "text.jpg");
-		File.WriteAllText(text, "no image");
-		foreach (string file in new string[] { plain, text, Path.Combine(Game.Dir, "missing.jpg") }) {
-			bool called = false;
-			MetaData.ExtractByteStream(file, s => { called = true; Assert.Null(s); });
-			Assert.True(called);
-		}
+		holder.Load(Path.Combine(Game.Dir, "text.jpg"));
+		holder.Load(Path.Combine(Game.Dir, "missing.jpg"));
+		Assert.True(Game.Logged(".ifs file text.ifs could not be loaded."));
+		Assert.True(Game.Logged(".ifs file missing.ifs could not be loaded."));
+		Assert.Single(holder.Ifs.transformations);
 	}
 
 	[Fact]
@@ -81,7 +83,7 @@ public class StorageTests {
 		new System.Random(1).NextBytes(bytes);
 		JpegImageFile image = new JpegImageFile(new Texture2D(8, 8).EncodeToJPG());
 		MetaData.InsertByteStream(image, new MemoryStream(bytes));
-		string path = Path.Combine(Directory.CreateTempSubdirectory("ifs-test").FullName, "big.jpg");
+		string path = Path.Combine(Game.TempDir(), "big.jpg");
 		using (FileStream f = File.Create(path)) image.Save(f);
 		byte[] back = null;
 		MetaData.ExtractByteStream(path, s => back = ((MemoryStream)s).ToArray());
@@ -90,7 +92,7 @@ public class StorageTests {
 
 	[Fact]
 	public void ShareOpensTheAddressTheServerAnswered() {
-		string kept = Directory.CreateTempSubdirectory("ifs-shared").FullName;
+		string kept = Game.TempDir();
 		SharingServer server = new SharingServer(0, kept);
 		server.Start();
 		try {

@@ -1,30 +1,36 @@
+using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class TouchTests {
 	/// <summary>
-	/// Three square photos: A and B half a unit apart, C far off.
+	/// Four square photos: A, B and D in a row half a unit apart, C far off.
 	/// </summary>
-	static void ThreePhotos() {
+	static void FourPhotos() {
 		Game.Start("app");
 		IFSProject project = Game.Project(Game.Map(0.5f, 0, 0, 0.5f, 0, 0));
-		foreach (string name in new string[] { "A", "B", "C" }) Game.Photo(name, 64, 64, project, true);
+		foreach (string name in new string[] { "A", "B", "C", "D" }) Game.Photo(name, 64, 64, project, true);
 		Game.Frames(2);
 		Game.Element("A").transform.position = new Vector3(-75, 0.1f, 0);
 		Game.Element("B").transform.position = new Vector3(-70.5f, 0.2f, 0);
 		Game.Element("C").transform.position = new Vector3(-50, 0.3f, -10);
+		Game.Element("D").transform.position = new Vector3(-66, 0.4f, 0);
 	}
 
 	[Fact]
 	public void ThePressedPhotoGoesOnTopAndItsBorderLightsUp() {
-		ThreePhotos();
-		Mesh border = Game.Element("A").transform.GetChild(1).GetComponent<MeshFilter>().sharedMesh;
+		FourPhotos();
+		// The lowest photo is the one drawn first.
+		GalleryElement.ReorderElements();
+		GalleryElement[] all = Game.FindAll<GalleryElement>();
+		Transform lowest = all.OrderBy(e => e.transform.position.y).First().transform;
+		Mesh border = lowest.GetChild(1).GetComponent<MeshFilter>().sharedMesh;
 		Assert.Equal(BorderScale.BLACK, border.colors[0]);
-		Game.Touch(0, Game.Pixel(Game.Element("A").transform.position));
+		Game.Touch(0, Game.Pixel(lowest.position));
 		Game.Frames(2);
 		Assert.Equal(BorderScale.BLUE, border.colors[0]);
-		Assert.True(Game.Element("A").transform.position.y > Game.Element("B").transform.position.y);
-		Assert.True(Game.Element("A").transform.position.y > Game.Element("C").transform.position.y);
+		Assert.All(all, e => Assert.True(e.transform == lowest || e.transform.position.y < lowest.position.y));
 		EngineHost.ReleaseTouch(0);
 		Game.Frames(1);
 		Assert.Equal(BorderScale.BLACK, border.colors[0]);
@@ -32,7 +38,7 @@ public class TouchTests {
 
 	[Fact]
 	public void ADragMovesAPhotoAndATwoFingerSpreadDoublesIt() {
-		ThreePhotos();
+		FourPhotos();
 		Transform c = Game.Element("C").transform;
 		Vector2 at = Game.Pixel(c.position), moved = Game.Pixel(c.position + new Vector3(3, 0, 1));
 		Game.Touch(0, at);
@@ -56,20 +62,24 @@ public class TouchTests {
 
 	[Fact]
 	public void ALongPressGroupsNearPhotosThatMoveAsOneUntilReleased() {
-		ThreePhotos();
-		Transform a = Game.Element("A").transform, b = Game.Element("B").transform, c = Game.Element("C").transform;
-		Vector3 b0 = b.position, c0 = c.position;
+		FourPhotos();
+		Transform a = Game.Element("A").transform, b = Game.Element("B").transform, c = Game.Element("C").transform, d = Game.Element("D").transform;
+		Vector3 b0 = b.position, c0 = c.position, d0 = d.position;
 		Vector2 at = Game.Pixel(a.position);
 		Game.Touch(0, at);
 		Game.Frames(40);
 		Assert.NotNull(a.parent.GetComponent<GroupParent>());
 		Assert.Same(a.parent, b.parent);
+		// D is near B only.
+		Assert.Same(a.parent, d.parent);
 		Assert.Null(c.parent.GetComponent<GroupParent>());
 
 		Game.Touch(0, at + new Vector2(0, -60));
 		Game.Frames(2);
 		Assert.True(b.position.z < b0.z - 1);
 		Assert.Equal(b0.x, b.position.x, 1);
+		Assert.Equal(b.position.z, d.position.z, 3);
+		Assert.Equal(d0.x, d.position.x, 1);
 		Assert.Equal(c0.x, c.position.x);
 		Assert.Equal(c0.z, c.position.z);
 
@@ -78,5 +88,39 @@ public class TouchTests {
 		Assert.Equal("01_Gallery", a.parent.name);
 		Assert.Equal("01_Gallery", b.parent.name);
 		Assert.DoesNotContain(EngineHost.SceneObjects, o => o.name == "Group(Clone)");
+	}
+
+	/// <summary>
+	/// Empty space is left of the unit square, whose x runs from pixel 536 to 744.
+	/// </summary>
+	[Fact]
+	public void TheViewMovesAgainstTheFingersWithinItsHeightsAndIsSavedWithACreation() {
+		Game.OpenEditor();
+		Transform view = Camera.main.transform;
+		Game.Play("touch 0 300 300", "frames 1", "touch 0 400 300", "frames 1", "release 0", "frames 1");
+		Game.Near(new Vector3(0.5f - 100 * 2 * 3 * Mathf.Sqrt(1f / 3) / 720, 3, 0.5f), view.position);
+
+		Game.Play("touch 0 300 200", "touch 1 340 200", "frames 1", "touch 0 100 200", "touch 1 540 200", "frames 1", "release 0", "release 1", "frames 1");
+		Assert.Equal(Game.Find<FixZoom>().minHeight, view.position.y);
+		Assert.Equal(Vector3.one, view.localScale);
+		Vector3 pose = view.position;
+
+		Game.Play("send EditorCamera Save", "frames 2");
+		view.position = new Vector3(0.5f, 3, 0.5f);
+		Game.Find<IFSHolder>().Load(Directory.GetFiles(Game.Dir, "*.ifs").Single());
+		Assert.Equal(pose, view.position);
+	}
+
+	[Fact]
+	public void ZoomingInNarrowsThePhotoBorders() {
+		Game.Start("app");
+		Game.Photo("A", 64, 64, Game.Project(Game.Map(0.5f, 0, 0, 0.5f, 0, 0)), true);
+		Game.Frames(2);
+		GalleryElement a = Game.Element("A");
+		Renderer border = a.transform.GetChild(1).renderer;
+		float height = Camera.main.transform.position.y, width = border.bounds.size.x - a.imageTarget.bounds.size.x;
+		Game.Play("touch 0 600 360", "touch 1 680 360", "frames 1", "touch 0 560 360", "touch 1 720 360", "frames 2");
+		Assert.Equal(height / 2, Camera.main.transform.position.y, 2);
+		Assert.Equal(width / 2, border.bounds.size.x - a.imageTarget.bounds.size.x, 3);
 	}
 }

@@ -7,13 +7,12 @@ public class UIAtlas : MonoBehaviour {
 }
 
 public class UIRoot : MonoBehaviour {
-	public enum Scaling { PixelPerfect, FixedSize, FixedSizeOnMobiles }
+	public enum Scaling { PixelPerfect, FixedSize }
 	public Scaling scalingStyle = Scaling.PixelPerfect;
 	public int manualHeight = 720;
 }
 
 public class UIWidget : MonoBehaviour {
-	public int width = 100;
 	public int height = 100;
 	public virtual void MakePixelPerfect() {}
 }
@@ -27,7 +26,7 @@ public class UISprite : UIWidget {
 }
 
 public class UIDrawCall : MonoBehaviour {
-	public enum Clipping { None, AlphaClip, SoftClip }
+	public enum Clipping { None, SoftClip }
 }
 
 public class UIPanel : MonoBehaviour {
@@ -38,19 +37,16 @@ public class UIPanel : MonoBehaviour {
 
 public class UIGrid : MonoBehaviour {
 	public float cellWidth = 200f;
-	public float cellHeight = 200f;
-	public int maxPerLine;
 
 	/// <summary>
-	/// Lays the active children out in rows of maxPerLine (0: one row), down and to the right.
+	/// Lays the active children out in one row, to the right.
 	/// </summary>
 	public void Reposition() {
 		int i = 0;
 		for (int c = 0; c < transform.childCount; c++) {
 			Transform t = transform.GetChild(c);
 			if (!t.gameObject.activeSelf) continue;
-			int x = maxPerLine > 0 ? i % maxPerLine : i, y = maxPerLine > 0 ? i / maxPerLine : 0;
-			t.localPosition = new Vector3(x * cellWidth, -y * cellHeight, 0f);
+			t.localPosition = new Vector3(i * cellWidth, 0f, 0f);
 			i++;
 		}
 	}
@@ -58,7 +54,7 @@ public class UIGrid : MonoBehaviour {
 
 public static class NGUITools {
 	/// <summary>
-	/// Instantiates the prefab under parent, on its layer, with a reset local transform.
+	/// Instantiates the prefab under parent, with a reset local transform.
 	/// </summary>
 	public static GameObject AddChild(GameObject parent, GameObject prefab) {
 		GameObject go = (GameObject)Object.Instantiate(prefab);
@@ -67,7 +63,6 @@ public static class NGUITools {
 		t.localPosition = Vector3.zero;
 		t.localRotation = Quaternion.identity;
 		t.localScale = Vector3.one;
-		go.layer = parent.layer;
 		return go;
 	}
 }

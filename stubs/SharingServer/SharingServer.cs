@@ -25,7 +25,15 @@ public class SharingServer {
 
 	public int Port { get { return port; } }
 
+	/// <summary>
+	/// Numbers go on from the highest already kept in the folder.
+	/// </summary>
 	public void Start() {
+		if (Directory.Exists(folder))
+			foreach (string file in Directory.GetFiles(folder)) {
+				int n;
+				if (int.TryParse(Path.GetFileNameWithoutExtension(file), out n) && n > lastNumber) lastNumber = n;
+			}
 		listener = new TcpListener(IPAddress.Loopback, port);
 		listener.Start();
 		port = ((IPEndPoint)listener.LocalEndpoint).Port;

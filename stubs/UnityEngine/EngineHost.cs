@@ -11,7 +11,6 @@ public static class EngineHost {
 	}
 	static SortedDictionary<int, Finger> fingers = new SortedDictionary<int, Finger>();
 	static HashSet<KeyCode> keys = new HashSet<KeyCode>();
-	static bool mouseButton;
 
 	/// <summary>
 	/// While the scene is built, nothing gets messages; EndScene wakes what is active.
@@ -71,7 +70,6 @@ public static class EngineHost {
 		if (fingers.TryGetValue(fingerId, out f)) f.released = true;
 	}
 	public static void SetMouse(float x, float y) { Input.mouse = new Vector3(x, y, 0); }
-	public static void SetMouseButton(bool held) { mouseButton = held; }
 	public static void PressKey(KeyCode key) { keys.Add(key); }
 
 	public static void Focus(bool focus) {
@@ -86,29 +84,32 @@ public static class EngineHost {
 	}
 
 	/// <summary>
-	/// One frame: input, Start, Update, coroutines, LateUpdate, destruction, the cameras by depth
-	/// (OnPreCull, OnPostRender), the end of the frame.
+	/// One frame: input, Start, Update, coroutines, LateUpdate, destruction, Start of what became
+	/// active meanwhile, the cameras (OnPreCull, OnPostRender), the end of the frame.
 	/// </summary>
 	public static void Frame() {
 		ReadInput();
-		List<MonoBehaviour> all = Scene.Behaviours();
-		foreach (MonoBehaviour mb in all)
-			if (!mb.started && mb.enabled && !mb.destroyed) {
-				mb.started = true;
-				Scene.Send(mb, "Start", null);
-			}
+		StartNew();
 		Call("Update");
 		Scene.ResumeCoroutines(false);
 		Call("LateUpdate");
 		Scene.DestroyPending();
+		StartNew();
 		GL.lines.Clear();
 		List<Camera> cameras = new List<Camera>((Camera[])Object.FindObjectsOfType(typeof(Camera)));
 		cameras.RemoveAll(c => !c.enabled);
-		cameras.Sort((a, b) => a.depth.CompareTo(b.depth));
 		foreach (Camera c in cameras) c.Render();
 		Scene.ResumeCoroutines(true);
 		Scene.DestroyPending();
 		Time.frame++;
+	}
+
+	static void StartNew() {
+		foreach (MonoBehaviour mb in Scene.Behaviours())
+			if (!mb.started && mb.enabled && !mb.destroyed) {
+				mb.started = true;
+				Scene.Send(mb, "Start", null);
+			}
 	}
 
 	static void Call(string message) {
@@ -136,8 +137,6 @@ public static class EngineHost {
 		foreach (int id in gone) fingers.Remove(id);
 		Input.keysDown = new HashSet<KeyCode>(keys);
 		keys.Clear();
-		Input.mouseWasHeld = Input.mouseHeld;
-		Input.mouseHeld = mouseButton;
 	}
 
 	/// <summary>
@@ -154,7 +153,6 @@ public static class EngineHost {
 		keys.Clear();
 		Input.frameTouches.Clear();
 		Input.keysDown.Clear();
-		Input.mouseHeld = Input.mouseWasHeld = mouseButton = false;
 		Time.frame = 0;
 		Random.seed = 12345;
 		Application.quitCalled = false;

@@ -9,12 +9,8 @@ public struct Vector2 {
 	public static Vector2 zero { get { return new Vector2(0, 0); } }
 	public float sqrMagnitude { get { return x * x + y * y; } }
 	public float magnitude { get { return (float)Math.Sqrt(sqrMagnitude); } }
-	public void Scale(Vector2 s) { x *= s.x; y *= s.y; }
 	public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
 	public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
-	public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-	public static bool operator ==(Vector2 a, Vector2 b) { return (a - b).sqrMagnitude < 1e-10f; }
-	public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
 	public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
 	public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
 	public override string ToString() { return string.Format("({0:F1}, {1:F1})", x, y); }
@@ -54,15 +50,11 @@ public struct Vector3 {
 	public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
 	public static Vector3 operator *(float d, Vector3 a) { return a * d; }
 	public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
-	public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).sqrMagnitude < 1e-10f; }
-	public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
 	public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z); }
 }
 
 public struct Vector4 {
 	public float x, y, z, w;
-	public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-	public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
 }
 
 public struct Quaternion {
@@ -159,14 +151,6 @@ public struct Matrix4x4 {
 			case 12: m03 = value; break; case 13: m13 = value; break; case 14: m23 = value; break; case 15: m33 = value; break;
 			default: throw new IndexOutOfRangeException("Invalid matrix index!");
 			}
-		}
-	}
-
-	public static Matrix4x4 identity {
-		get {
-			Matrix4x4 m = new Matrix4x4();
-			m.m00 = m.m11 = m.m22 = m.m33 = 1;
-			return m;
 		}
 	}
 
@@ -270,12 +254,11 @@ public struct Color {
 public struct Rect {
 	public float x, y, width, height;
 	public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-	public override string ToString() { return string.Format("(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height); }
 }
 
 [Serializable]
 public class RectOffset {
-	public int left, right, top, bottom;
+	public int top, bottom;
 }
 
 public struct Bounds {
@@ -297,7 +280,6 @@ public struct Bounds {
 	public bool Intersects(Bounds b) {
 		return min.x <= b.max.x && max.x >= b.min.x && min.y <= b.max.y && max.y >= b.min.y && min.z <= b.max.z && max.z >= b.min.z;
 	}
-	public override string ToString() { return "Center: " + center + ", Extents: " + extents; }
 }
 
 public struct Ray {
@@ -333,7 +315,6 @@ public struct Plane {
 public struct LayerMask {
 	int m_Mask;
 	public int value { get { return m_Mask; } set { m_Mask = value; } }
-	public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
 	public static implicit operator LayerMask(int value) { LayerMask m = new LayerMask(); m.m_Mask = value; return m; }
 }
 
@@ -370,7 +351,6 @@ public static class Random {
 		return state;
 	}
 	public static float value { get { return (Next() >> 8) / 16777216f; } }
-	public static float Range(float min, float max) { return min + (max - min) * value; }
 	public static int Range(int min, int max) { return max <= min ? min : min + (int)(Next() % (uint)(max - min)); }
 }
 }

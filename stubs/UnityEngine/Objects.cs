@@ -6,10 +6,10 @@ using System.Collections.Generic;
 namespace UnityEngine {
 
 [Flags]
-public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
+public enum HideFlags { DontSave = 4, HideAndDontSave = 13 }
 public enum Space { World = 0, Self = 1 }
 public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-public enum PrimitiveType { Sphere = 0, Capsule = 1, Cylinder = 2, Cube = 3, Plane = 4, Quad = 5 }
+public enum PrimitiveType { Cube = 3 }
 
 [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute {}
 [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute {}
@@ -73,9 +73,7 @@ public sealed class GameObject : Object {
 	Transform m_Transform;
 
 	public string tag = "Untagged";
-	public int layer;
 
-	public GameObject() : this("New Game Object") {}
 	public GameObject(string name) {
 		this.name = name;
 		m_Transform = new Transform();
@@ -169,21 +167,15 @@ public class Component : Object {
 	public GameObject gameObject { get { return m_GameObject; } }
 	public Transform transform { get { return m_GameObject.transform; } }
 	public override string name { get { return m_GameObject.name; } set { m_GameObject.name = value; } }
-	public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
 	public Renderer renderer { get { return m_GameObject.renderer; } }
 	public Collider collider { get { return m_GameObject.collider; } }
 	public Camera camera { get { return m_GameObject.camera; } }
 
-	public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
 	public T GetComponent<T>() where T : Component { return m_GameObject.GetComponent<T>(); }
 	public T GetComponentInChildren<T>() where T : Component { return m_GameObject.GetComponentInChildren<T>(); }
 
 	public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
 		m_GameObject.SendMessage(methodName, value, options);
-	}
-	public void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, options); }
-	public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
-		m_GameObject.BroadcastMessage(methodName, parameter, options);
 	}
 	public void BroadcastMessage(string methodName, SendMessageOptions options) { m_GameObject.BroadcastMessage(methodName, options); }
 }

@@ -7,14 +7,10 @@ using System.Text;
 
 namespace UnityEngine {
 
-public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4 }
-public enum RuntimePlatform { OSXEditor = 0, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, MetroPlayerX86 = 18 }
-public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
-public enum KeyCode {
-	None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32,
-	A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-	Menu = 319
-}
+public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4 }
+public enum RuntimePlatform { Android = 11, MetroPlayerX86 = 18 }
+public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3 }
+public enum KeyCode { Escape = 27, P = 112 }
 
 public static class Screen {
 	internal static int w = 1280, h = 720;
@@ -37,7 +33,7 @@ public static class Time {
 }
 
 /// <summary>
-/// Settable here, as the host and the mouse need it.
+/// Settable here, as the host needs it.
 /// </summary>
 public struct Touch {
 	public int fingerId { get; set; }
@@ -50,13 +46,9 @@ public static class Input {
 	internal static List<Touch> frameTouches = new List<Touch>();
 	internal static HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 	internal static Vector3 mouse;
-	internal static bool mouseHeld, mouseWasHeld;
 
 	public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 	public static Vector3 mousePosition { get { return mouse; } }
-	public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
-	public static bool GetMouseButtonDown(int button) { return button == 0 && mouseHeld && !mouseWasHeld; }
-	public static bool GetMouseButtonUp(int button) { return button == 0 && !mouseHeld && mouseWasHeld; }
 	public static int touchCount { get { return frameTouches.Count; } }
 	public static Touch GetTouch(int index) { return frameTouches[index]; }
 }
@@ -119,8 +111,6 @@ public sealed class WWW {
 			done = true;
 		});
 	}
-
-	public bool isDone { get { return done; } }
 
 	/// <summary>
 	/// Frames here take no time, so a coroutine that yields this waits for the answer in its frame.

@@ -1,5 +1,6 @@
-// Stand-in of the Unity engine's cameras, meshes, materials, textures, colliders and resources.
-// It draws nothing: meshes, materials and textures hold data, GL keeps the lines a frame gives.
+// Stand-in of the Unity engine's cameras, meshes, materials, textures, render targets, colliders
+// and resources. It draws nothing: meshes, materials and textures hold data, GL keeps the lines a
+// frame gives.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,7 +11,7 @@ public sealed class Camera : Behaviour {
 	public float fieldOfView = 60f;
 	public float near = 0.3f;
 	public float far = 1000f;
-	public float depth;
+	public RenderTexture targetTexture;
 	Matrix4x4 m_Projection;
 	bool customProjection;
 
@@ -156,12 +157,6 @@ public sealed class Mesh : Object {
 		}
 	}
 
-	public void Clear() {
-		m_Vertices = new Vector3[0];
-		m_UV = new Vector2[0];
-		m_Colors = new Color[0];
-		m_Triangles = new int[0];
-	}
 	public void Optimize() {}
 
 	internal static Mesh Cube() {
@@ -196,7 +191,7 @@ public class Texture : Object {
 	public virtual int height { get { return 0; } }
 }
 
-public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+public enum TextureFormat { RGB24 = 3 }
 
 /// <summary>
 /// Pixels in memory, RGBA, bottom row first; encoding and decoding are handed on to StbImageWriteSharp
@@ -230,11 +225,15 @@ public class Texture2D : Texture {
 	public void Apply() {}
 
 	/// <summary>
-	/// Nothing is drawn, so what it reads from the screen is blank.
+	/// Reads from RenderTexture.active, or the screen where none is active, as far as both reach.
+	/// Nothing is drawn, so what it reads is blank.
 	/// </summary>
 	public void ReadPixels(Rect source, int destX, int destY) {
-		for (int y = 0; y < (int)source.height && y + destY < m_Height; y++)
-			for (int x = 0; x < (int)source.width && x + destX < m_Width; x++)
+		RenderTexture from = RenderTexture.active;
+		int w = Math.Min((int)source.width, (from == null ? Screen.width : from.width) - (int)source.x);
+		int h = Math.Min((int)source.height, (from == null ? Screen.height : from.height) - (int)source.y);
+		for (int y = 0; y < h && y + destY < m_Height; y++)
+			for (int x = 0; x < w && x + destX < m_Width; x++)
 				SetPixel(x + destX, y + destY, Color.black);
 	}
 
@@ -259,6 +258,23 @@ public class Texture2D : Texture {
 }
 
 /// <summary>
+/// A target a camera draws into instead of the screen; nothing is drawn here, so it holds its size.
+/// </summary>
+public class RenderTexture : Texture {
+	int m_Width, m_Height;
+
+	public static RenderTexture active;
+
+	public RenderTexture(int width, int height, int depth) {
+		m_Width = width;
+		m_Height = height;
+	}
+
+	public override int width { get { return m_Width; } }
+	public override int height { get { return m_Height; } }
+}
+
+/// <summary>
 /// Keeps the lines of the frame being drawn, in world space.
 /// </summary>
 public static class GL {
@@ -274,7 +290,6 @@ public static class GL {
 		GL.mode = mode;
 		pending.Clear();
 	}
-	public static void Vertex3(float x, float y, float z) { pending.Add(new Vector3(x, y, z)); }
 	public static void Vertex(Vector3 v) { pending.Add(v); }
 	public static void End() {
 		if (mode == LINES) lines.AddRange(pending.GetRange(0, pending.Count & ~1));

@@ -233,7 +233,6 @@ internal static class Scene {
 	static GameObject Clone(GameObject src, Transform parent, Dictionary<Object, Object> map, List<Component> sources) {
 		GameObject go = new GameObject(src.name);
 		go.tag = src.tag;
-		go.layer = src.layer;
 		go.m_Active = src.m_Active;
 		Transform st = src.transform, t = go.transform;
 		t.SetParentRaw(parent);
