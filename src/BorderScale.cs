@@ -84,6 +84,7 @@ public class BorderScale : MonoBehaviour {
 			StartCoroutine(ChangeScale(5f));
 		}
 		else {
+			StopAllCoroutines();
 			scale = 1f;
 		}
 		updated = false;

@@ -26,6 +26,9 @@ public class CameraSettings {
     [ProtoMember(2)]
     public QuaternionWrapper Rotation {
         get {
+            if (Camera.main == null) {
+                return Object.FindObjectOfType<Camera>().transform.rotation;
+            }
             return Camera.main.transform.rotation;
         }
         set {

@@ -8,12 +8,11 @@ public class ChangeNearAndFarDistance : MonoBehaviour {
 	
 	void OnPreCull() {
 
-		// The camera is clamped to world y 0.3 even though the test is relative to the target
-		// height.
+		// The camera is kept at least 0.3 above the target.
 		if(camera.transform.position.y - target.position.y < 0.3f) {
 
 			Vector3 ccPosition = camera.transform.position;
-			ccPosition.y = 0.3f;
+			ccPosition.y = target.position.y + 0.3f;
 			camera.transform.position = ccPosition;
 
 		}

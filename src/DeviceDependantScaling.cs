@@ -29,14 +29,14 @@ public class DeviceDependantScaling : MonoBehaviour {
 		foreach(Setting s in settings) {
 
 			// Takes the first setting whose density reaches the screen dpi, so settings must be
-			// ordered by ascending fromDensity. If none matches, currentSettings stays null and
-			// Update fails.
+			// ordered by ascending fromDensity. If none matches, the last one is taken.
 			if(s.fromDensity>=dpi) {
 				ChooseSetting(s);
 				break;
 			}
 			
 		}
+		if(currentSettings == null) ChooseSetting(settings[settings.Length-1]);
 
 		uiRoot.scalingStyle = UIRoot.Scaling.FixedSize;
 

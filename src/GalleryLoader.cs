@@ -57,14 +57,15 @@ public class GalleryLoader : MonoBehaviour {
     }
 
     /// <summary>
-    /// The database is keyed by bare file name, while this looks up the full path, so the entry is
-    /// only dropped if the key matches the path exactly.
+    /// The database is keyed by bare file name.
     /// </summary>
     public void RemoveFileAtPath(string path) {
         File.Delete(path);
-        if (database.database.ContainsKey(path)) {
-            database.database.Remove(path);
+        string key = Path.GetFileName(path);
+        if (database.database.ContainsKey(key)) {
+            database.database.Remove(key);
         }
+        newDB.Remove(key);
     }
 
     public Transform GetFile(string filename) {
@@ -273,21 +274,22 @@ public class GalleryLoader : MonoBehaviour {
             database = new GalleryDatabase();
         }
         // A saved entry keeps its stored position. Only new entries listen for texture changes and
-        // are placed again once their size is known.
+        // are placed once their size is known.
         if (database.database.ContainsKey(fileWithExtension)) {
             element.Data               = database.database[fileWithExtension];
             element.OnChangedTexture  -= PlaceInTemp;
             boundsRecalculate = true;
+            PlaceInTemp(element);
         } else {
             element.Data              = new GalleryElement.ElementData();
             element.OnChangedTexture += PlaceInTemp;
             database.database.Add(fileWithExtension, element.Data);
         }
-        PlaceInTemp(element);
         element.Setup();
         newDB.Add(fileWithExtension, element.Data);
         if (boundsRecalculate) {
             bounds.Encapsulate(element.GetComponentInChildren<Renderer>().bounds);
+            ResetBounds();
         }
         element.FileName = filename;
     }

@@ -24,9 +24,10 @@ public class GroupParent : MonoBehaviour {
     }
 
     /// <summary>
-    /// Counts as a release, so disabling the group also lets its children go.
+    /// Counts as the last release, so disabling the group also lets its children go.
     /// </summary>
     private void OnDisable() {
+        fingersOnGroup = 1;
         OnPress(false);
     }
 

@@ -73,7 +73,7 @@ public class IFSHolder : MonoBehaviour {
 		ClearProject();
 	}
 	
-	GameObject[] controlsFound;
+	GameObject[] controlsFound = new GameObject[0];
 	public static bool showControls = true;
 	public void ToggleControls(bool show) {
 		GameObject[] go = GameObject.FindGameObjectsWithTag ("Control");
@@ -147,7 +147,7 @@ public class IFSHolder : MonoBehaviour {
 					} else {
 						// A jpg without an embedded project falls back to the sibling .ifs file of
 						// the same name.
-						Load(Path.GetFileNameWithoutExtension(filename) + ".ifs");
+						Load(Path.ChangeExtension(filename, ".ifs"));
 					}
 				});
 			});
@@ -161,6 +161,7 @@ public class IFSHolder : MonoBehaviour {
 					NoUpdate = false;
 				} else {
 					Debug.LogError(".ifs file " + filename + " could not be loaded.");
+					IsLoading = false;
 				}
 			});
 		}
@@ -341,6 +342,10 @@ public class IFSHolder : MonoBehaviour {
 		Start();
 	}
 
+	void OnDestroy() {
+		OnLoadFile -= Load;
+	}
+
 	void Start () {
 		project = new IFSProject();
 		ifs = new IFS();
@@ -357,6 +362,7 @@ public class IFSHolder : MonoBehaviour {
 
 		ifs.CreateMesh(false);	
 
+		OnLoadFile -= Load;
 		OnLoadFile += Load;
 		if (fileToLoadOnStart != string.Empty)
 			Load(fileToLoadOnStart);

@@ -31,8 +31,8 @@ public class ApplicationManager : MonoBehaviour {
 	static System.Collections.Generic.List<Level> Levels {
 		get {
 			// Scene levels are gathered on first access only when the list is empty and
-			// loadFirstLevelOnStart is set; otherwise an empty list stays empty.
-			if(Instance.levels.Count==0 && Instance.loadFirstLevelOnStart) Instance.FindAllSceneLevels();
+			// findAllSceneLevels is set; otherwise an empty list stays empty.
+			if(Instance.levels.Count==0 && Instance.findAllSceneLevels) Instance.FindAllSceneLevels();
 			return Instance.levels; }
 	}
 	static Level Current {

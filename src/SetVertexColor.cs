@@ -5,8 +5,8 @@ public class SetVertexColor : MonoBehaviour {
 
 	void Start () {
 		Mesh mesh = GetComponent<MeshFilter>().mesh;
-		// Mesh.colors returns a copy, so it is assigned back below.
-		Color[] colors = mesh.colors;
+		// One colour a vertex, also for a mesh that has no colours yet.
+		Color[] colors = new Color[mesh.vertexCount];
 		for(int i=0;i<colors.Length;i++)
 			colors[i] = color;
 		

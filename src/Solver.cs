@@ -262,8 +262,9 @@ public class Solver
 
 
                 // For example, fingers moving from 2 apart to 4 apart give scale 0.5, and dividing
-                // localScale by that doubles the object.
-                scale = lastPoints.magnitude / curPoints.magnitude; //how far are the two touch points in the last update segment away?
+                // localScale by that doubles the object. Without scaling it stays 1.
+                if (allowScale)
+                    scale = lastPoints.magnitude / curPoints.magnitude; //how far are the two touch points in the last update segment away?
 
                 // Keeps the point under p1 in place: with tempPosition at the origin, p1.last at
                 // (1,0,0) and scale 0.5, the object moves to p1.point minus (2,0,0).

@@ -9,9 +9,9 @@ public class GalleryTests {
 	[Fact]
 	public void NewPhotosGetTheirProjectsAndPlacesOfTheirOwnInTheArea() {
 		Game.Start("app");
-		Game.Photo("A", 64, 64, Sierpinski, false);
-		Game.Photo("B", 64, 64, Sierpinski, false);
-		Game.Frames(2);
+		Game.Photo("A", 128, 64, Sierpinski, false);
+		Game.Photo("B", 128, 64, Sierpinski, false);
+		Game.UntilPlaced();
 		Assert.True(File.Exists(Path.Combine(Game.Dir, "A.ifs")));
 		Assert.True(File.Exists(Path.Combine(Game.Dir, "B.ifs")));
 		GalleryElement a = Game.Element("A"), b = Game.Element("B");
@@ -20,10 +20,11 @@ public class GalleryTests {
 			Bounds image = e.imageTarget.bounds;
 			Assert.True(image.min.x >= area.min.x && image.max.x <= area.max.x && image.min.z >= area.min.z && image.max.z <= area.max.z);
 		}
-		// Packed side by side from the top left of the strip; the camera frames the view's corners.
+		// Packed side by side at their images' width from the top left of the strip; the camera frames
+		// the view's corners.
 		float[] xs = new float[] { a.transform.position.x, b.transform.position.x }.OrderBy(x => x).ToArray();
-		Assert.Equal(-78f, xs[0], 3);
-		Assert.Equal(-74f, xs[1], 3);
+		Assert.Equal(-76f, xs[0], 3);
+		Assert.Equal(-68f, xs[1], 3);
 		Assert.Equal(6f, a.transform.position.z, 3);
 		Assert.Equal(6f, b.transform.position.z, 3);
 		Game.Near(new Vector3(-60, 29.53f, -7), Camera.main.transform.position, 0.01f);
@@ -59,14 +60,16 @@ public class GalleryTests {
 	public void PositionsSurviveASaveAndANewStart() {
 		Game.Start("app");
 		Game.Photo("A", 64, 64, Sierpinski, true);
-		Game.Frames(2);
-		Game.Element("A").transform.position = new Vector3(-70, 0.5f, -3);
+		Game.UntilPlaced();
+		Game.Element("A").transform.position = new Vector3(-10, 0.5f, -3);
 		Game.Play("focus false");
 		Assert.True(Game.Logged("saving done."));
 
 		Game.Start("app", Game.Dir);
 		Game.Frames(2);
-		Game.Near(new Vector3(-70, 0.5f, -3), Game.Element("A").transform.position);
+		Game.Near(new Vector3(-10, 0.5f, -3), Game.Element("A").transform.position);
+		// The camera is framed around the view's corners and the saved photo.
+		Assert.True(Camera.main.transform.position.x > -46f);
 		Game.Element("A").transform.position = new Vector3(-60, 0.5f, -5);
 		EngineHost.Quit();
 
@@ -94,13 +97,16 @@ public class GalleryTests {
 		Assert.False(File.Exists(Path.Combine(Game.Dir, "A.ifs")));
 		Assert.False(File.Exists(Path.Combine(Game.Dir, "A.jpg")));
 		Assert.True(File.Exists(Path.Combine(Game.Dir, "B.jpg")));
+		Assert.Equal(new string[] { "B.ifs" }, loader.GetFileList());
+		Game.Play("focus true", "frames 1");
+		Assert.Equal(new string[] { "B.ifs" }, loader.GetFileList());
 	}
 
 	[Fact]
 	public void ATapOpensThePhotoInTheEditorAndAHeldTouchDoesNot() {
 		Game.Start("app");
 		Game.Photo("A", 64, 64, Game.Project(Game.Map(0.3f, 0, 0, 0.3f, 0.1f, 0.2f)), true);
-		Game.Frames(2);
+		Game.UntilPlaced();
 		Vector2 at = Game.Pixel(Game.Element("A").transform.position);
 		Game.Touch(0, at);
 		Game.Frames(30);

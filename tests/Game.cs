@@ -35,11 +35,6 @@ static class Game {
 		// The scripts' statics outlive a scene, which the engine never reloads; a new test starts clean.
 		IFSHolder.fileToLoadOnStart = string.Empty;
 		IFSHolder.showControls = true;
-		FieldInfo onLoad = typeof(IFSHolder).GetField("OnLoadFile", BindingFlags.NonPublic | BindingFlags.Static);
-		Delegate handlers = (Delegate)onLoad.GetValue(null);
-		foreach (Delegate d in handlers.GetInvocationList())
-			if (d.Target is IFSHolder) handlers = Delegate.Remove(handlers, d);
-		onLoad.SetValue(null, handlers);
 		typeof(Singleton<NotifyHelper>).GetField("isQuitting", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		Dir = dir ?? TempDir();
 		EngineHost.PersistentDataPath = Dir;
@@ -66,6 +61,14 @@ static class Game {
 			Thread.Sleep(5);
 		}
 		Assert.True(condition());
+	}
+
+	/// <summary>
+	/// Plays two frames, then frames until every photo has been placed, new ones once their image is read.
+	/// </summary>
+	public static void UntilPlaced() {
+		Frames(2);
+		FramesUntil(() => FindAll<GalleryElement>().All(e => e.hasBeenPlaced));
 	}
 
 	public static T Find<T>() where T : UnityEngine.Object { return (T)UnityEngine.Object.FindObjectOfType(typeof(T)); }

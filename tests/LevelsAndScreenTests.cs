@@ -33,6 +33,13 @@ public class LevelsAndScreenTests {
 		Assert.Throws<IndexOutOfRangeException>(() => ApplicationManager.LoadLevel(2));
 		ApplicationManager.LoadLevel(1);
 		Assert.Equal("EditorCamera", Camera.main.name);
+
+		// Levels are found by name also where none loads on start.
+		ApplicationManager manager = Game.Find<ApplicationManager>();
+		manager.loadFirstLevelOnStart = false;
+		manager.levels.Clear();
+		ApplicationManager.LoadLevel("01_Gallery");
+		Assert.Equal("GalleryCamera", Camera.main.name);
 	}
 
 	[Fact]
@@ -101,6 +108,11 @@ public class LevelsAndScreenTests {
 		Assert.Equal("AtlasHD", Player.Find("ReferenceAtlas").GetComponent<UIAtlas>().replacement.name);
 		Assert.Equal(new Vector3(2, 2, 2), Player.Find("Title").transform.localScale);
 		Assert.Equal(2f, BorderScale.globalScale);
+
+		// Beyond the densest setting, the densest is taken.
+		Game.Start("app", dpi: 700);
+		Game.Frames(1);
+		Assert.Equal(240, Game.Find<UIRoot>().manualHeight);
 	}
 
 	[Fact]
@@ -146,6 +158,12 @@ public class LevelsAndScreenTests {
 		Game.Frames(1);
 		Assert.Equal(0.3f, gallery.transform.position.y, 5);
 		Assert.Equal(0.03f, gallery.near, 5);
+		// Above a raised ground, the camera stays over it.
+		gallery.GetComponent<ChangeNearAndFarDistance>().target.position = new Vector3(0, 5, 0);
+		gallery.transform.position = new Vector3(-60, 5.1f, -7);
+		Game.Frames(1);
+		Assert.Equal(5.3f, gallery.transform.position.y, 4);
+		Assert.Equal(50.3f, gallery.far, 4);
 	}
 
 	[Fact]

@@ -37,7 +37,7 @@ public class LibraryTests {
 		Assert.Equal(new string('1', 32), Tools.GetIntBinaryString(-1));
 		Assert.True(Tools.MatchLayerMask(3, 8));
 		Assert.False(Tools.MatchLayerMask(3, 4));
-		Assert.False(Tools.MatchLayerMask(0, 1));
+		Assert.True(Tools.MatchLayerMask(0, 1));
 		Color c = Tools.RandomColor();
 		Assert.True(c.r >= 0 && c.r <= 1 && c.a == 1 && !c.Equals(Tools.RandomColor()));
 	}
@@ -61,8 +61,8 @@ public class LibraryTests {
 		Game.Near(new Vector3(0.5f, 0, 0), MathUtilities.GetLineIntersection(Vector3.zero, Vector3.right, new Vector3(1, 0, 0), Vector3.right));
 
 		Vector3 e1, e2;
-		MathUtilities.FindPrincipalComponents(new List<Vector3> { new Vector3(1, 0, 1), new Vector3(2, 0, 2), new Vector3(3, 0, 3.1f), new Vector3(4, 0, 3.9f) }, out e1, out e2);
-		Assert.True(Math.Abs(Vector3.Dot(e1, new Vector3(1, 0, 1).normalized)) > 0.99f);
+		MathUtilities.FindPrincipalComponents(new List<Vector3> { new Vector3(1, 0, -1), new Vector3(2, 0, -2), new Vector3(3, 0, -3.1f), new Vector3(4, 0, -3.9f) }, out e1, out e2);
+		Assert.True(Math.Abs(Vector3.Dot(e1, new Vector3(1, 0, -1).normalized)) > 0.99f);
 		Assert.True(Math.Abs(Vector3.Dot(e1, e2)) < 1e-4f);
 		Game.Near(-Vector3.forward, MathUtilities.FindDirectionForEdge(new Vector3(0, 0, -3), Vector3.right, Vector3.forward));
 
@@ -136,6 +136,9 @@ public class LibraryTests {
 		Assert.True(back.ifs.transformations[1].useStandardCalculation);
 		Assert.Equal(new Vector3(1, 2, 3), camera.transform.position);
 		Assert.True(Quaternion.Euler(10, 20, 30) == camera.transform.rotation);
+		// With no camera tagged main, the pose is taken from another camera.
+		camera.gameObject.tag = "Untagged";
+		project.SaveToStream(new MemoryStream());
 	}
 
 	[Fact]

@@ -62,18 +62,20 @@ public class StorageTests {
 	[Fact]
 	public void AJpgWithoutAProjectOpensItsIfsAndAMissingIfsIsLogged() {
 		Game.OpenEditor();
-		File.WriteAllBytes(Path.Combine(Game.Dir, "plain.jpg"), new Texture2D(8, 8).EncodeToJPG());
-		using (FileStream f = File.Create(Path.Combine(Game.Dir, "plain.ifs"))) Game.Project(Game.Map(0.4f, 0, 0, 0.4f, 0.3f, 0.1f)).SaveToStream(f);
+		// In a folder other than the storage folder.
+		string other = Game.TempDir();
+		File.WriteAllBytes(Path.Combine(other, "plain.jpg"), new Texture2D(8, 8).EncodeToJPG());
+		using (FileStream f = File.Create(Path.Combine(other, "plain.ifs"))) Game.Project(Game.Map(0.4f, 0, 0, 0.4f, 0.3f, 0.1f)).SaveToStream(f);
 		File.WriteAllText(Path.Combine(Game.Dir, "text.jpg"), "no image");
 		IFSHolder holder = Game.Find<IFSHolder>();
-		holder.Load(Path.Combine(Game.Dir, "plain.jpg"));
+		holder.Load(Path.Combine(other, "plain.jpg"));
 		Game.Frames(1);
 		Assert.Equal(0.3f, holder.Ifs.transformations.Single().e);
 
 		holder.Load(Path.Combine(Game.Dir, "text.jpg"));
 		holder.Load(Path.Combine(Game.Dir, "missing.jpg"));
-		Assert.True(Game.Logged(".ifs file text.ifs could not be loaded."));
-		Assert.True(Game.Logged(".ifs file missing.ifs could not be loaded."));
+		Assert.True(Game.Logged(".ifs file " + Path.Combine(Game.Dir, "text.ifs") + " could not be loaded."));
+		Assert.True(Game.Logged(".ifs file " + Path.Combine(Game.Dir, "missing.ifs") + " could not be loaded."));
 		Assert.Single(holder.Ifs.transformations);
 	}
 

@@ -11,7 +11,7 @@ public class TouchTests {
 		Game.Start("app");
 		IFSProject project = Game.Project(Game.Map(0.5f, 0, 0, 0.5f, 0, 0));
 		foreach (string name in new string[] { "A", "B", "C", "D" }) Game.Photo(name, 64, 64, project, true);
-		Game.Frames(2);
+		Game.UntilPlaced();
 		Game.Element("A").transform.position = new Vector3(-75, 0.1f, 0);
 		Game.Element("B").transform.position = new Vector3(-70.5f, 0.2f, 0);
 		Game.Element("C").transform.position = new Vector3(-50, 0.3f, -10);
@@ -27,13 +27,20 @@ public class TouchTests {
 		Transform lowest = all.OrderBy(e => e.transform.position.y).First().transform;
 		Mesh border = lowest.GetChild(1).GetComponent<MeshFilter>().sharedMesh;
 		Assert.Equal(BorderScale.BLACK, border.colors[0]);
-		Game.Touch(0, Game.Pixel(lowest.position));
-		Game.Frames(2);
+		float width = lowest.GetChild(1).renderer.bounds.size.x;
+		// A short drag, released before the border has widened.
+		Vector2 at = Game.Pixel(lowest.position);
+		Game.Touch(0, at);
+		Game.Frames(1);
+		Game.Touch(0, at + new Vector2(10, 0));
+		Game.Frames(1);
 		Assert.Equal(BorderScale.BLUE, border.colors[0]);
 		Assert.All(all, e => Assert.True(e.transform == lowest || e.transform.position.y < lowest.position.y));
 		EngineHost.ReleaseTouch(0);
 		Game.Frames(1);
 		Assert.Equal(BorderScale.BLACK, border.colors[0]);
+		Game.Frames(5);
+		Assert.Equal(width, lowest.GetChild(1).renderer.bounds.size.x, 3);
 	}
 
 	[Fact]
@@ -58,6 +65,21 @@ public class TouchTests {
 		Game.Frames(1);
 		Assert.Equal(8f, c.localScale.x, 1);
 		Assert.Equal(8f, c.localScale.z, 1);
+		EngineHost.ReleaseTouch(0);
+		EngineHost.ReleaseTouch(1);
+		Game.Frames(1);
+
+		// Without scaling, the photo keeps its size and moves with one finger, 10 pixels.
+		c.GetComponent<SolveableObject>().allowScale = false;
+		at = Game.Pixel(c.position);
+		Game.Touch(0, at - new Vector2(10, 0));
+		Game.Touch(1, at + new Vector2(10, 0));
+		Game.Frames(1);
+		Game.Touch(0, at - new Vector2(20, 0));
+		Game.Touch(1, at + new Vector2(20, 0));
+		Game.Frames(1);
+		Assert.Equal(8f, c.localScale.x, 1);
+		Assert.True(Mathf.Abs(Mathf.Abs(Game.Pixel(c.position).x - at.x) - 10) < 0.5f);
 	}
 
 	[Fact]

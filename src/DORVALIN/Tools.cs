@@ -83,10 +83,7 @@ public static class Tools
 	/// <param name="mask">The layerMask to evaluate.</param>
 	public static bool MatchLayerMask(int layer, LayerMask mask)
 	{
-		// Minus binds tighter than <<, so this is 2 << (layer - 1), equal to 1 << layer for layers
-		// 1-31. For layer 0 the count -1 is masked to 31, and 2 << 31 is 0, so the result is
-		// false.
-		int layerMask = 2<<layer-1;
+		int layerMask = 1<<layer;
 		if(layerMask == 0) return false;
 		else return ((layerMask & mask.value) == layerMask);
 	}

@@ -201,6 +201,7 @@ public class MonoBehaviour : Behaviour {
 	public bool useGUILayout { get; set; }
 
 	public Coroutine StartCoroutine(IEnumerator routine) { return Scene.StartCoroutine(this, routine); }
+	public void StopAllCoroutines() { Scene.StopCoroutines(this); }
 	public static void print(object message) { Debug.Log(message); }
 }
 

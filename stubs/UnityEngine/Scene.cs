@@ -301,6 +301,14 @@ internal static class Scene {
 		return co;
 	}
 
+	internal static void StopCoroutines(MonoBehaviour owner) {
+		foreach (Coroutine co in coroutines.ToArray()) {
+			if (co.owner != owner) continue;
+			co.done = true;
+			coroutines.Remove(co);
+		}
+	}
+
 	/// <summary>
 	/// Runs the routine to its next yield; a yielded IEnumerator runs nested, in its place.
 	/// </summary>
