@@ -43,6 +43,18 @@ public class TouchTests {
 		Assert.Equal(width, lowest.GetChild(1).renderer.bounds.size.x, 3);
 	}
 
+	/// <summary>
+	/// Two fingers 20 pixels apart around the point spread to 40.
+	/// </summary>
+	static void Spread(Vector2 at) {
+		Game.Touch(0, at - new Vector2(10, 0));
+		Game.Touch(1, at + new Vector2(10, 0));
+		Game.Frames(1);
+		Game.Touch(0, at - new Vector2(20, 0));
+		Game.Touch(1, at + new Vector2(20, 0));
+		Game.Frames(1);
+	}
+
 	[Fact]
 	public void ADragMovesAPhotoAndATwoFingerSpreadDoublesIt() {
 		FourPhotos();
@@ -57,12 +69,7 @@ public class TouchTests {
 		Game.Near(new Vector3(-47, 0, -9), Vector3.Scale(c.position, new Vector3(1, 0, 1)), 0.05f);
 
 		at = Game.Pixel(c.position);
-		Game.Touch(0, at - new Vector2(10, 0));
-		Game.Touch(1, at + new Vector2(10, 0));
-		Game.Frames(1);
-		Game.Touch(0, at - new Vector2(20, 0));
-		Game.Touch(1, at + new Vector2(20, 0));
-		Game.Frames(1);
+		Spread(at);
 		Assert.Equal(8f, c.localScale.x, 1);
 		Assert.Equal(8f, c.localScale.z, 1);
 		EngineHost.ReleaseTouch(0);
@@ -72,12 +79,7 @@ public class TouchTests {
 		// Without scaling, the photo keeps its size and moves with one finger, 10 pixels.
 		c.GetComponent<SolveableObject>().allowScale = false;
 		at = Game.Pixel(c.position);
-		Game.Touch(0, at - new Vector2(10, 0));
-		Game.Touch(1, at + new Vector2(10, 0));
-		Game.Frames(1);
-		Game.Touch(0, at - new Vector2(20, 0));
-		Game.Touch(1, at + new Vector2(20, 0));
-		Game.Frames(1);
+		Spread(at);
 		Assert.Equal(8f, c.localScale.x, 1);
 		Assert.True(Mathf.Abs(Mathf.Abs(Game.Pixel(c.position).x - at.x) - 10) < 0.5f);
 	}
