@@ -128,6 +128,8 @@ public class LibraryTests {
 		IFSProject back = null;
 		IFSProjectExtensions.LoadFromStream(ms, p => back = p);
 		Assert.Equal(new Version(1, 2, 3, 4), back.version);
+		// A version read on its own, with no instance to read into.
+		Assert.Equal(new Version(1, 2, 3, 4), RoundTrip<Version>(project.version));
 		Assert.Equal(5, back.ifs.maxLevels);
 		Assert.Equal("abstracts/Font01", back.ifs.GenerationMethodPath);
 		Transformation t = back.ifs.transformations[0];
