@@ -11,9 +11,9 @@ public class ChangeNearAndFarDistance : MonoBehaviour {
 		// The camera is kept at least 0.3 above the target.
 		if(camera.transform.position.y - target.position.y < 0.3f) {
 
-			Vector3 ccPosition = camera.transform.position;
-			ccPosition.y = target.position.y + 0.3f;
-			camera.transform.position = ccPosition;
+			Vector3 cameraPosition = camera.transform.position;
+			cameraPosition.y = target.position.y + 0.3f;
+			camera.transform.position = cameraPosition;
 
 		}
 

@@ -106,8 +106,8 @@ public class FontUVProvider : MonoBehaviour {
 	/// charID is a glyph id and must be below 1024.
 	/// </summary>
 	public void AddUVs(List<Vector2> uvs, int charID) {
-		int randomid = uvCoordsIndex[charID];
-		UVCoords c = uvCoords[randomid];
+		int slot = uvCoordsIndex[charID];
+		UVCoords c = uvCoords[slot];
 		uvs.Add(c.BLUV);
 		uvs.Add(c.BRUV);
 		uvs.Add(c.TRUV);

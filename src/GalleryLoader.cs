@@ -295,7 +295,7 @@ public class GalleryLoader : MonoBehaviour {
     }
 
     /// <summary>
-    /// Places an element at most once, which hasPlacedBeen guards through later texture changes.
+    /// Places an element at most once, which hasBeenPlaced guards through later texture changes.
     /// </summary>
     private void PlaceInTemp(GalleryElement element) {
         if (element.hasBeenPlaced) {

@@ -31,14 +31,14 @@ public class GeometryTest : MonoBehaviour
 			tester.transform.position = r.GetPoint(d);
 		}
 
-		List<Vector2> transforms = new List<Vector2>();
+		List<Vector2> polygon = new List<Vector2>();
 		foreach(var trans in objs)
 		{
-			transforms.Add(new Vector2(trans.position.x, trans.position.z));
+			polygon.Add(new Vector2(trans.position.x, trans.position.z));
 		}
 
 		// Only x and z are tested. Red means inside, green outside.
-		bool inV = Geometry.PointInPolygon(transforms, new Vector2(tester.position.x, tester.position.z));
+		bool inV = Geometry.PointInPolygon(polygon, new Vector2(tester.position.x, tester.position.z));
 		tester.renderer.material.color = inV ? Color.red : Color.green;
 	}
 

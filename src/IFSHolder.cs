@@ -326,9 +326,9 @@ public class IFSHolder : MonoBehaviour {
 				loaded = true;
 			}
 		} else if (res.GetType() == typeof(GameObject)) {
-			BitmapFont Font = (res as GameObject).GetComponent<BitmapFont>();
-			if (Font != null) {
-				SetFont(Font);
+			BitmapFont font = (res as GameObject).GetComponent<BitmapFont>();
+			if (font != null) {
+				SetFont(font);
 				loaded = true;
 			}
 		}

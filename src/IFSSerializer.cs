@@ -76,11 +76,11 @@ public sealed class IFSSerializer : TypeModel {
 		if (galleryDatabase.GetType() != typeof(GalleryLoader.GalleryDatabase)) {
 			TypeModel.ThrowUnexpectedSubtype(typeof(GalleryLoader.GalleryDatabase), galleryDatabase.GetType());
 		}
-		Dictionary<string, GalleryElement.ElementData> serviceProviders1 = galleryDatabase.database;
-		if (serviceProviders1 != null) {
+		Dictionary<string, GalleryElement.ElementData> database1 = galleryDatabase.database;
+		if (database1 != null) {
 			// Entries are written in the dictionary's enumeration order, each as its own field-1
 			// sub-message holding key and value.
-			foreach (var item in serviceProviders1) {
+			foreach (var item in database1) {
 				ProtoWriter.WriteFieldHeader(1, WireType.String, protoWriter);
 				// A KeyValuePair is a struct with no identity to track, so no object is passed for
 				// the sub-item.
