@@ -26,20 +26,14 @@ public class AreaHelper : MonoBehaviour
 		// Each component is in [-0.5, 0.5], the unit cube the matrix maps onto the box.
 		Vector3 v = new Vector3(Random.value-0.5f, Random.value-0.5f, Random.value-0.5f);
 		
-		v = Matrix4x4.TRS(transform.position, transform.rotation, size).MultiplyPoint(v);
-		
-		return v;
+		return Matrix4x4.TRS(transform.position, transform.rotation, size).MultiplyPoint(v);
 	}
 	/// <summary>
 	/// value is in the box's unit space: (0.5, 0, 0) maps to the centre of the +x face.
 	/// </summary>
 	public Vector3 GetPosition(Vector3 value)
 	{
-		Vector3 v = value;
-		
-		v = Matrix4x4.TRS(transform.position, transform.rotation, size).MultiplyPoint(v);
-
-		return v;
+		return Matrix4x4.TRS(transform.position, transform.rotation, size).MultiplyPoint(value);
 	}
 	
 	public bool Contains(Bounds b) 

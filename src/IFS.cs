@@ -57,12 +57,9 @@ public class IFS {
 	}
 
 	private static readonly Vector2 BLUV = new Vector2(0f, 0f);
-	/// <summary>
-	/// These are Vector3 values converted to Vector2 by dropping z.
-	/// </summary>
-	private static readonly Vector2 BRUV = new Vector3(0f, 1f);
-	private static readonly Vector2 TRUV = new Vector3(1f, 1f);
-	private static readonly Vector2 TLUV = new Vector3(1f, 0f);
+	private static readonly Vector2 BRUV = new Vector2(0f, 1f);
+	private static readonly Vector2 TRUV = new Vector2(1f, 1f);
+	private static readonly Vector2 TLUV = new Vector2(1f, 0f);
 	
 	List<Vector3> vertices;
 	List<int> triangles;

@@ -90,7 +90,7 @@ public static class MathUtilities
 		EigenDecomposition(covMatrix, out eigenValues, out eigenVectors);
 
 		eigenvector1 = new Vector3(eigenVectors[0, 0], 0, eigenVectors[0, 1]).normalized;
-		eigenvector2 = new Vector3(eigenVectors[1, 0], 0, eigenVectors[1, 1]).normalized;;
+		eigenvector2 = new Vector3(eigenVectors[1, 0], 0, eigenVectors[1, 1]).normalized;
 
 		Debug.DrawLine(Vector3.zero, eigenvector1 * 50f, Color.white);
 		Debug.DrawLine(Vector3.zero, eigenvector2 * 50f, Color.white);

@@ -24,8 +24,8 @@ public class ModifyProjection : MonoBehaviour {
 		// must not be zero.
 		mm[0]*=1f/zoom;
 		mm[5]*=1f/zoom;
-		mm[8]+=(moveX)*1f/zoom;
-		mm[9]+=(moveY)*1f/zoom;
+		mm[8]+=moveX/zoom;
+		mm[9]+=moveY/zoom;
 		camera.projectionMatrix=mm;
 	}
 }

@@ -112,8 +112,8 @@ public class Packer
 		var oldx = grid[i][0].x;
 		var newx = x;
 
-		var width1 = (float)(newx - oldx);
-		var width2 = (float)(grid[i][0].width - width1);
+		var width1 = newx - oldx;
+		var width2 = grid[i][0].width - width1;
 
 		// A cut on an existing border changes nothing.
 		if(width1 == 0) return;
@@ -165,8 +165,8 @@ public class Packer
 		var oldy = grid[0][i].y;
 		var newy = y;
 
-		var height1 = (float)(newy - oldy);
-		var height2 = (float)(grid[0][i].height - height1);
+		var height1 = newy - oldy;
+		var height2 = grid[0][i].height - height1;
 		if(height1 == 0) return;
 		if(height2 == 0) return;
 

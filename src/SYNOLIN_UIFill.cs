@@ -40,25 +40,18 @@ public class SYNOLIN_UIFill : MonoBehaviour {
 
 		if(mode == Mode.ClipPanel) {
 
-			float yPos = this.transform.localPosition.y;
 			// Example: newHeight 760 with top padding 20 gives a clip centre y of -400.
 			float clipPos =  -(newHeight/2 + padding.top);
-			float clipSize =  newHeight;
-	
-			Vector2 clipOffset = panel.clipOffset;
 			Vector4 clipRange = panel.clipRange;
 
 			// Only the vertical centre and height are set; fillVertically and fillHorizontally are
 			// not read here.
 			clipRange.y = (int)clipPos;
-			clipRange.w = (int)clipSize;
+			clipRange.w = (int)newHeight;
 
 			panel.clipRange = clipRange;
 
 		} else if(mode==Mode.Widget) {
-
-			Vector3 newScale = transform.localScale;
-			Vector3 newPosition = transform.localPosition;
 
 			widget.height = (int)newHeight; 
 

@@ -60,8 +60,7 @@ public class Selectable : MonoBehaviour {
         // directly or through a chain of neighbours.
         List<Transform> compare = selectables.Select(input => input.transform).ToList();
         var clusters = new List<Transform>();
-        var cluster = transform;
-        Clusterer<Transform>.AddEnvironment(compare, clusters, cluster, this.BoundsComparison);
+        Clusterer<Transform>.AddEnvironment(compare, clusters, transform, this.BoundsComparison);
 
         foreach (Transform t in clusters) {
             t.parent = groupT;

@@ -42,7 +42,7 @@ public class SmallMesh : Object {
 		// DontSave keeps generated holders out of saved scenes.
 		mh.hideFlags = HideFlags.DontSave;
         meshFilter = mh.AddComponent<MeshFilter>();
-        MeshRenderer r = mh.AddComponent<MeshRenderer>();
+        mh.AddComponent<MeshRenderer>();
 
 		meshFilter.renderer.material = material;
 

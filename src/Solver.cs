@@ -242,7 +242,7 @@ public class Solver
                 SetTemp();
             }
 
-            if ((p2.wasDown))
+            if (p2.wasDown)
             {
                 GetTemp();
                 Vector3 lastPoints = p2.last - p1.last;
