@@ -357,9 +357,8 @@ public sealed class IFSSerializer : TypeModel {
 				SubItemToken token1 = ProtoReader.StartSubItem(protoReader);
 				x1 = IFSSerializer.Read(x1, protoReader);
 				ProtoReader.EndSubItem(token1, protoReader);
-				var typedRes1 = (Vector3Wrapper)x1;
-				if (typedRes1!=null) {
-					cameraSettings.Position = typedRes1;
+				if (x1!=null) {
+					cameraSettings.Position = x1;
 				}
 				break;
 			}
@@ -373,9 +372,8 @@ public sealed class IFSSerializer : TypeModel {
 				SubItemToken token2 = ProtoReader.StartSubItem(protoReader);
 				x2 = IFSSerializer.Read(x2, protoReader);
 				ProtoReader.EndSubItem(token2, protoReader);
-				var typedRes2 = (QuaternionWrapper)x2;
-				if (typedRes2!=null) {
-					cameraSettings.Rotation = typedRes2;
+				if (x2!=null) {
+					cameraSettings.Rotation = x2;
 				}
 				break;
 			}
@@ -414,9 +412,8 @@ public sealed class IFSSerializer : TypeModel {
 				SubItemToken token1 = ProtoReader.StartSubItem(protoReader);
 				x1 = IFSSerializer.Read(x1, protoReader);
 				ProtoReader.EndSubItem(token1, protoReader);
-				var typedRes1 = (Vector3Wrapper)x1;
-				if (typedRes1!=null) {
-					elementData.Position = typedRes1;
+				if (x1!=null) {
+					elementData.Position = x1;
 				}
 				break;
 			}
@@ -430,9 +427,8 @@ public sealed class IFSSerializer : TypeModel {
 				SubItemToken token2 = ProtoReader.StartSubItem(protoReader);
 				x2 = IFSSerializer.Read(x2, protoReader);
 				ProtoReader.EndSubItem(token2, protoReader);
-				var typedRes2 = (QuaternionWrapper)x2;
-				if (typedRes2!=null) {
-					elementData.Rotation = typedRes2;
+				if (x2!=null) {
+					elementData.Rotation = x2;
 				}
 				break;
 			}
@@ -446,9 +442,8 @@ public sealed class IFSSerializer : TypeModel {
 				SubItemToken token3 = ProtoReader.StartSubItem(protoReader);
 				x3 = IFSSerializer.Read(x3, protoReader);
 				ProtoReader.EndSubItem(token3, protoReader);
-				var typedRes3 = (Vector3Wrapper)x3;
-				if (typedRes3!=null) {
-					elementData.Scale = typedRes3;
+				if (x3!=null) {
+					elementData.Scale = x3;
 				}
 				break;
 			}
@@ -458,8 +453,7 @@ public sealed class IFSSerializer : TypeModel {
 					ProtoReader.NoteObject(x, protoReader);
 					elementData = x;
 				}
-				var x4 = protoReader.ReadInt32();
-				elementData.Rating = x4;
+				elementData.Rating = protoReader.ReadInt32();
 				break;
 			}
 			default: {
@@ -506,7 +500,7 @@ public sealed class IFSSerializer : TypeModel {
 				// Reference equality tells whether the collection was created here. An existing
 				// collection is already held by the parent, so it is only reassigned when it was
 				// null before.
-				var res1 = ((object)x1==(object)newOrExisting1) ? null : newOrExisting1;
+				var res1 = (x1==newOrExisting1) ? null : newOrExisting1;
 				if (res1!=null) {
 					galleryDatabase.database = res1;
 				}
@@ -522,9 +516,8 @@ public sealed class IFSSerializer : TypeModel {
 				SubItemToken token2 = ProtoReader.StartSubItem(protoReader);
 				x2 = IFSSerializer.Read(x2, protoReader);
 				ProtoReader.EndSubItem(token2, protoReader);
-				var typedRes2 = (CameraSettings)x2;
-				if (typedRes2!=null) {
-					galleryDatabase.cameraSettings = typedRes2;
+				if (x2!=null) {
+					galleryDatabase.cameraSettings = x2;
 				}
 				break;
 			}
@@ -625,10 +618,9 @@ public sealed class IFSSerializer : TypeModel {
 					SubItemToken token1 = ProtoReader.StartSubItem(protoReader);
 					x2 = IFSSerializer.Read(x2, protoReader);
 					ProtoReader.EndSubItem(token1, protoReader);
-					var typedRes1 = (Transformation)x2;
-					newOrExisting1.Add(typedRes1);
+					newOrExisting1.Add(x2);
 				} while (protoReader.TryReadFieldHeader(num1));
-				var res1 = ((object)x1==(object)newOrExisting1) ? null : newOrExisting1;
+				var res1 = (x1==newOrExisting1) ? null : newOrExisting1;
 				if (res1!=null) {
 					iFS.transformations = res1;
 				}
@@ -640,8 +632,7 @@ public sealed class IFSSerializer : TypeModel {
 					ProtoReader.NoteObject(x, protoReader);
 					iFS = x;
 				}
-				var x2 = protoReader.ReadInt32();
-				iFS.maxLevels = x2;
+				iFS.maxLevels = protoReader.ReadInt32();
 				break;
 			}
 			case 10: {
@@ -691,9 +682,8 @@ public sealed class IFSSerializer : TypeModel {
 				SubItemToken token1 = ProtoReader.StartSubItem(protoReader);
 				x1 = IFSSerializer.Read(x1, protoReader);
 				ProtoReader.EndSubItem(token1, protoReader);
-				var typedRes1 = (Version)x1;
-				if (typedRes1!=null) {
-					iFSProject.version = typedRes1;
+				if (x1!=null) {
+					iFSProject.version = x1;
 				}
 				break;
 			}
@@ -707,9 +697,8 @@ public sealed class IFSSerializer : TypeModel {
 				SubItemToken token2 = ProtoReader.StartSubItem(protoReader);
 				x2 = IFSSerializer.Read(x2, protoReader);
 				ProtoReader.EndSubItem(token2, protoReader);
-				var typedRes2 = (IFS)x2;
-				if (typedRes2!=null) {
-					iFSProject.ifs = typedRes2;
+				if (x2!=null) {
+					iFSProject.ifs = x2;
 				}
 				break;
 			}
@@ -723,9 +712,8 @@ public sealed class IFSSerializer : TypeModel {
 				SubItemToken token3 = ProtoReader.StartSubItem(protoReader);
 				x3 = IFSSerializer.Read(x3, protoReader);
 				ProtoReader.EndSubItem(token3, protoReader);
-				var typedRes3 = (CameraSettings)x3;
-				if (typedRes3!=null) {
-					iFSProject.cameraSettings = typedRes3;
+				if (x3!=null) {
+					iFSProject.cameraSettings = x3;
 				}
 				break;
 			}
@@ -758,8 +746,7 @@ public sealed class IFSSerializer : TypeModel {
 					ProtoReader.NoteObject(x, protoReader);
 					protoBufSamples = x;
 				}
-				var x1 = protoReader.ReadInt32();
-				protoBufSamples.someInt = x1;
+				protoBufSamples.someInt = protoReader.ReadInt32();
 				break;
 			}
 			case 2: {
@@ -768,8 +755,7 @@ public sealed class IFSSerializer : TypeModel {
 					ProtoReader.NoteObject(x, protoReader);
 					protoBufSamples = x;
 				}
-				var x2 = protoReader.ReadBoolean();
-				protoBufSamples.someBoolean = x2;
+				protoBufSamples.someBoolean = protoReader.ReadBoolean();
 				break;
 			}
 			case 3: {
@@ -778,8 +764,7 @@ public sealed class IFSSerializer : TypeModel {
 					ProtoReader.NoteObject(x, protoReader);
 					protoBufSamples = x;
 				}
-				var x3 = protoReader.ReadBoolean();
-				protoBufSamples.someOtherBoolean = x3;
+				protoBufSamples.someOtherBoolean = protoReader.ReadBoolean();
 				break;
 			}
 			default: {
@@ -811,8 +796,7 @@ public sealed class IFSSerializer : TypeModel {
 					ProtoReader.NoteObject(x, protoReader);
 					quaternionWrapper = x;
 				}
-				var x1 = protoReader.ReadSingle();
-				quaternionWrapper.x = x1;
+				quaternionWrapper.x = protoReader.ReadSingle();
 				break;
 			}
 			case 2: {
@@ -821,8 +805,7 @@ public sealed class IFSSerializer : TypeModel {
 					ProtoReader.NoteObject(x, protoReader);
 					quaternionWrapper = x;
 				}
-				var x2 = protoReader.ReadSingle();
-				quaternionWrapper.y = x2;
+				quaternionWrapper.y = protoReader.ReadSingle();
 				break;
 			}
 			case 3: {
@@ -831,8 +814,7 @@ public sealed class IFSSerializer : TypeModel {
 					ProtoReader.NoteObject(x, protoReader);
 					quaternionWrapper = x;
 				}
-				var x3 = protoReader.ReadSingle();
-				quaternionWrapper.z = x3;
+				quaternionWrapper.z = protoReader.ReadSingle();
 				break;
 			}
 			case 4: {
@@ -841,8 +823,7 @@ public sealed class IFSSerializer : TypeModel {
 					ProtoReader.NoteObject(x, protoReader);
 					quaternionWrapper = x;
 				}
-				var x4 = protoReader.ReadSingle();
-				quaternionWrapper.w = x4;
+				quaternionWrapper.w = protoReader.ReadSingle();
 				break;
 			}
 			default: {
@@ -874,8 +855,7 @@ public sealed class IFSSerializer : TypeModel {
 					ProtoReader.NoteObject(x, protoReader);
 					transformation = x;
 				}
-				var x1 = protoReader.ReadSingle();
-				transformation.a = x1;
+				transformation.a = protoReader.ReadSingle();
 				break;
 			}
 			case 2: {
@@ -884,8 +864,7 @@ public sealed class IFSSerializer : TypeModel {
 					ProtoReader.NoteObject(x, protoReader);
 					transformation = x;
 				}
-				var x2 = protoReader.ReadSingle();
-				transformation.b = x2;
+				transformation.b = protoReader.ReadSingle();
 				break;
 			}
 			case 3: {
@@ -894,8 +873,7 @@ public sealed class IFSSerializer : TypeModel {
 					ProtoReader.NoteObject(x, protoReader);
 					transformation = x;
 				}
-				var x3 = protoReader.ReadSingle();
-				transformation.c = x3;
+				transformation.c = protoReader.ReadSingle();
 				break;
 			}
 			case 4: {
@@ -904,8 +882,7 @@ public sealed class IFSSerializer : TypeModel {
 					ProtoReader.NoteObject(x, protoReader);
 					transformation = x;
 				}
-				var x4 = protoReader.ReadSingle();
-				transformation.d = x4;
+				transformation.d = protoReader.ReadSingle();
 				break;
 			}
 			case 5: {
@@ -914,8 +891,7 @@ public sealed class IFSSerializer : TypeModel {
 					ProtoReader.NoteObject(x, protoReader);
 					transformation = x;
 				}
-				var x5 = protoReader.ReadSingle();
-				transformation.e = x5;
+				transformation.e = protoReader.ReadSingle();
 				break;
 			}
 			case 6: {
@@ -924,8 +900,7 @@ public sealed class IFSSerializer : TypeModel {
 					ProtoReader.NoteObject(x, protoReader);
 					transformation = x;
 				}
-				var x6 = protoReader.ReadSingle();
-				transformation.f = x6;
+				transformation.f = protoReader.ReadSingle();
 				break;
 			}
 			case 10: {
@@ -934,8 +909,7 @@ public sealed class IFSSerializer : TypeModel {
 					ProtoReader.NoteObject(x, protoReader);
 					transformation = x;
 				}
-				var x7 = protoReader.ReadBoolean();
-				transformation.useStandardCalculation = x7;
+				transformation.useStandardCalculation = protoReader.ReadBoolean();
 				break;
 			}
 			default: {
@@ -967,8 +941,7 @@ public sealed class IFSSerializer : TypeModel {
 					ProtoReader.NoteObject(x, protoReader);
 					vector3Wrapper = x;
 				}
-				var x1 = protoReader.ReadSingle();
-				vector3Wrapper.x = x1;
+				vector3Wrapper.x = protoReader.ReadSingle();
 				break;
 			}
 			case 2: {
@@ -977,8 +950,7 @@ public sealed class IFSSerializer : TypeModel {
 					ProtoReader.NoteObject(x, protoReader);
 					vector3Wrapper = x;
 				}
-				var x2 = protoReader.ReadSingle();
-				vector3Wrapper.y = x2;
+				vector3Wrapper.y = protoReader.ReadSingle();
 				break;
 			}
 			case 3: {
@@ -987,8 +959,7 @@ public sealed class IFSSerializer : TypeModel {
 					ProtoReader.NoteObject(x, protoReader);
 					vector3Wrapper = x;
 				}
-				var x3 = protoReader.ReadSingle();
-				vector3Wrapper.z = x3;
+				vector3Wrapper.z = protoReader.ReadSingle();
 				break;
 			}
 			default: {
@@ -1016,9 +987,9 @@ public sealed class IFSSerializer : TypeModel {
 			switch (num) {
 			case 1: {
 				if (version==null) {
-					object x = new Version(0, 0, 0, 0);
+					Version x = new Version(0, 0, 0, 0);
 					ProtoReader.NoteObject(x, protoReader);
-					version = (Version)x;
+					version = x;
 				}
 				var x1 = protoReader.ReadInt32();
 				version = new Version(x1, version.Minor, Math.Max(0, version.Build), Math.Max(0, version.Revision));
@@ -1026,9 +997,9 @@ public sealed class IFSSerializer : TypeModel {
 			}
 			case 2: {
 				if (version==null) {
-					object x = new Version(0, 0, 0, 0);
+					Version x = new Version(0, 0, 0, 0);
 					ProtoReader.NoteObject(x, protoReader);
-					version = (Version)x;
+					version = x;
 				}
 				var x2 = protoReader.ReadInt32();
 				version = new Version(version.Major, x2, Math.Max(0, version.Build), Math.Max(0, version.Revision));
@@ -1036,9 +1007,9 @@ public sealed class IFSSerializer : TypeModel {
 			}
 			case 3: {
 				if (version==null) {
-					object x = new Version(0, 0, 0, 0);
+					Version x = new Version(0, 0, 0, 0);
 					ProtoReader.NoteObject(x, protoReader);
-					version = (Version)x;
+					version = x;
 				}
 				var x3 = protoReader.ReadInt32();
 				version = new Version(version.Major, version.Minor, x3, Math.Max(0, version.Revision));
@@ -1046,9 +1017,9 @@ public sealed class IFSSerializer : TypeModel {
 			}
 			case 4: {
 				if (version==null) {
-					object x = new Version(0, 0, 0, 0);
+					Version x = new Version(0, 0, 0, 0);
 					ProtoReader.NoteObject(x, protoReader);
-					version = (Version)x;
+					version = x;
 				}
 				var x4 = protoReader.ReadInt32();
 				version = new Version(version.Major, version.Minor, Math.Max(0, version.Build), x4);
@@ -1056,9 +1027,9 @@ public sealed class IFSSerializer : TypeModel {
 			}
 			default: {
 				if (version==null) {
-					object x = new Version(0, 0, 0, 0);
+					Version x = new Version(0, 0, 0, 0);
 					ProtoReader.NoteObject(x, protoReader);
-					version = (Version)x;
+					version = x;
 				}
 				protoReader.SkipField();
 				break;
@@ -1066,9 +1037,9 @@ public sealed class IFSSerializer : TypeModel {
 			}
 		}
 		if (version==null) {
-			object x = new Version(0, 0, 0, 0);
+			Version x = new Version(0, 0, 0, 0);
 			ProtoReader.NoteObject(x, protoReader);
-			version = (Version)x;
+			version = x;
 		}
 		return version;
 	}
@@ -1119,9 +1090,8 @@ public sealed class IFSSerializer : TypeModel {
 				SubItemToken token1 = ProtoReader.StartSubItem(protoReader);
 				x3 = IFSSerializer.Read(x3, protoReader);
 				ProtoReader.EndSubItem(token1, protoReader);
-				var typedRes1 = (GalleryElement.ElementData)x3;
-				if (typedRes1!=null) {
-					x1 = typedRes1;
+				if (x3!=null) {
+					x1 = x3;
 				}
 				break;
 			}
@@ -1133,8 +1103,7 @@ public sealed class IFSSerializer : TypeModel {
 		}
 		// A KeyValuePair cannot be changed after construction, so a new pair is built from the
 		// collected key and value.
-		result = new KeyValuePair<string, GalleryElement.ElementData>(x, x1);
-		return result;
+		return new KeyValuePair<string, GalleryElement.ElementData>(x, x1);
 	}
 	#endregion
 
@@ -1233,9 +1202,7 @@ public sealed class IFSSerializer : TypeModel {
 			IFSSerializer.Write((KeyValuePair<string, GalleryElement.ElementData>)obj, protoWriter);
 			break;
 		case 12:
-			// The boxed enum is unboxed to its underlying int and cast back, which matches how
-			// this value is boxed elsewhere.
-			IFSSerializer.Write((GenerationMethodType)(int)obj, protoWriter);
+			IFSSerializer.Write((GenerationMethodType)obj, protoWriter);
 			break;
 		}
 	}
@@ -1270,7 +1237,7 @@ public sealed class IFSSerializer : TypeModel {
 			return IFSSerializer.Read((obj!=null) ? (KeyValuePair<string, GalleryElement.ElementData>)obj : default(KeyValuePair<string, GalleryElement.ElementData>), protoReader);
 		case 12:
 			// As with entries, a null obj falls back to Quad, the zero member.
-			return IFSSerializer.Read((obj!=null) ? (GenerationMethodType)(int)obj : GenerationMethodType.Quad, protoReader);
+			return IFSSerializer.Read((obj!=null) ? (GenerationMethodType)obj : GenerationMethodType.Quad, protoReader);
 		}
 		// Reached only for a key without a case, such as the -1 returned for an unknown type.
 		return null;
