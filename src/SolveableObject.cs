@@ -13,10 +13,10 @@ public class SolveableObject : MonoBehaviour
     public bool doPlaneCast = true;
     public bool isInfinite;
     /// <summary>
-    /// Indiciates, if the object is reversed, which means the objectSolvers parent
+    /// Indiciates, if the object is reversed, which means the SolveableObject's parent
     /// will be the parent of the transform and the transform will NOT transformed onto the 
-    /// objectSolvers parent, it will be transformed onto the parent of the transform.
-    /// This method is used, if a ObjectSolver has another ObjectSolver (or an transform)
+    /// SolveableObject's parent, it will be transformed onto the parent of the transform.
+    /// This method is used, if a SolveableObject has another SolveableObject (or an transform)
     /// as parent.
     /// </summary>
     public bool isReversed;

@@ -9,7 +9,7 @@ public class SolverState
 
     public Transform transform;
     public Solver solver;
-    SolveableObject _objectSolver;
+    SolveableObject _solveableObject;
 
     private Touch3D t1;
     private Touch3D t2;
@@ -24,15 +24,15 @@ public class SolverState
         // Solver.
         solver = new Solver(t);
         transform = t;
-        _objectSolver = transform.GetComponent<SolveableObject>();
-        _objectSolver.solver = solver;
+        _solveableObject = transform.GetComponent<SolveableObject>();
+        _solveableObject.solver = solver;
     }
 
-    public SolveableObject objectSolver
+    public SolveableObject solveableObject
     {
         get
         {
-            return _objectSolver;
+            return _solveableObject;
         }
     }
 
@@ -173,7 +173,7 @@ public class SolverState
 
         // Solve copies the object's own allowScale and allowRotation into the solver, overriding
         // AllowScale and AllowRotation set here.
-        objectSolver.Solve();
+        solveableObject.Solve();
 
         // Touches not refreshed since the last update are dropped, and the rest are re-armed.
         if (t1 != null)
